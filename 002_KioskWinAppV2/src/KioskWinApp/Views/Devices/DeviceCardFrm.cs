@@ -1,0 +1,349 @@
+using DevExpress.XtraEditors;
+using KioskWinApp.Core;
+using KioskWinApp.Models;
+using KioskWinApp.Services;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Management;
+using System.Threading;
+using System.Windows.Forms;
+using KioskWinApp.Static;
+using KioskWinApp.Dto;
+
+namespace KioskWinApp.Views.Devices
+{
+    public partial class DeviceCardFrm : DevExpress.XtraEditors.XtraForm
+    {
+
+        #region GLOBAL VARIABLES
+        BindingSource kapiGecisSaatleriBinding = new BindingSource();
+        OkuyucuCihaz cihaz = new OkuyucuCihaz();
+        List<ReaderDeviceDoorTime> KapiGecisSaatleri;
+        ClientService clientService = new ClientService();
+
+        #endregion
+
+        #region PUBLIC METHODS
+        public DeviceCardFrm(int updateCode = 0)
+        {
+            InitializeComponent();
+            KapiGecisSaatleri = new List<ReaderDeviceDoorTime>();
+            gridControl1.DataSource = kapiGecisSaatleriBinding;
+
+            if (updateCode > 0)
+            {
+                FindDevicesById(updateCode);
+            }
+
+            // FindDevicesById may replace KapiGecisSaatleri with the device's own list, so the
+            // binding is pointed at the list only after that call. Binding it earlier would leave
+            // the grid showing the empty list.
+            kapiGecisSaatleriBinding.DataSource = KapiGecisSaatleri;
+            gridViewSaat.BestFitColumns();
+        }
+        #endregion
+
+        #region PRIVATE METHODS
+
+        private void FindDevicesById(int Id)
+        {
+            // FirstOrDefault returns null when the Id is not in the settings, and the next line
+            // then throws a NullReferenceException.
+            this.cihaz = GlobalSettings.AppSettingGlobal.Devices.Where(t => t.Id == Id).FirstOrDefault();
+            txtCihazTanimi.Text = this.cihaz.CihazTanimi;
+            txtOkuyucuTip.Text = this.cihaz.OkuyucuTipi;
+            txtGecisSekli.Text = this.cihaz.KapiCalismaSekli;
+            txtCihazModel.Text = this.cihaz.CihazModel;
+            txtOkuyucuVersion.Text = this.cihaz.CihazVersion;
+            txtBaglantiSekli.Text = this.cihaz.BaglantiSekli;
+            txtCihazId.Text = this.cihaz.CihazId;
+            txtComportNo.Text = this.cihaz.BaglantiPort;
+            txtBoudRate.Text = this.cihaz.Baudrate.ToString();
+            txtCihazIP.Text = this.cihaz.BaglantiIp;
+            txtIpPortNo.Text = this.cihaz.BaglantiIpPort.ToString();
+            txtCihazSifresi.Text = this.cihaz.BaglantiSifresi;
+            txtCihazTimeOut.Text = this.cihaz.BaglantiTimeOut.ToString();
+            chAnonsAktif.Checked = this.cihaz.AnonsAktif;
+            chKapiAcmaAktif.Checked = this.cihaz.KapiAcmaAktif;
+            txtRoleTimeMs.Text = this.cihaz.RoleTimeMs.ToString();
+            chZamanKontrolAktif.Checked = this.cihaz.ZamanKontrolAktif;
+            lkTetikCihazi.EditValue = this.cihaz.TetikCihazId;
+            chKapiAcilacakKisiTip.Text = this.cihaz.GecisYetkiTuru;
+            chCihazAktif.Checked = this.cihaz.Aktif;
+            chOpenDoorAsync.Checked = this.cihaz.OpenDoorAsync;
+            KapiGecisSaatleri = this.cihaz.ReaderDeviceDoorTimes;
+            chOkuyucuUzerindeBeklet.Checked = this.cihaz.OkuyucuUzerindeRoleSuresiniBeklet;
+        }
+
+        private void SaatleriListele(int cihazId)
+        {
+            gridViewSaat.BestFitColumns();
+        }
+
+        private void silToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (gridViewSaat.GetRowCellValue(gridViewSaat.FocusedRowHandle, colId) != null)
+            {
+                int id = Convert.ToInt32(gridViewSaat.GetRowCellValue(gridViewSaat.FocusedRowHandle, colId));
+                int cihazId = Convert.ToInt32(gridViewSaat.GetRowCellValue(gridViewSaat.FocusedRowHandle, colReaderDeviceId));
+                SaatleriListele(cihazId);
+            }
+        }
+
+        private async void btnKaydet_Click(object sender, EventArgs e)
+        {
+            bool yeniCihaz = false;
+            // Disabled for the whole save so a second click cannot start another save while the
+            // awaits are pending.
+            btnKaydet.Enabled = false;
+            try
+            {
+                if (cihaz.Id == 0)
+                {
+                    // New local Id is the highest existing Id plus one, e.g. Ids 3 and 7 give 8.
+                    // With no devices the base is 1, so the first device gets 2.
+                    int cihazCount = GlobalSettings.AppSettingGlobal?.Devices.Count > 0 ? GlobalSettings.AppSettingGlobal.Devices.Max(t => t.Id) : 1;
+                    cihaz.Id = cihazCount + 1;
+                    yeniCihaz = true;
+                }
+
+                cihaz.CihazTanimi = txtCihazTanimi.Text.Trim();
+                cihaz.OkuyucuTipi = txtOkuyucuTip.Text;
+                cihaz.KapiCalismaSekli = txtGecisSekli.Text;
+                cihaz.CihazModel = txtCihazModel.Text;
+                cihaz.CihazVersion = txtOkuyucuVersion.Text;
+                cihaz.BaglantiSekli = txtBaglantiSekli.Text;
+                cihaz.BaglantiPort = txtComportNo.Text.Trim();
+                // A non-numeric entry here, or in the other int.Parse calls, throws. The empty
+                // catch then ends the save without a message, and finally re-enables the button.
+                cihaz.Baudrate = int.Parse(txtBoudRate.Text.Trim());
+                cihaz.BaglantiIp = txtCihazIP.Text.Trim();
+                cihaz.BaglantiIpPort = int.Parse(txtIpPortNo.Text.Trim());
+                cihaz.BaglantiSifresi = txtCihazSifresi.Text.Trim();
+                cihaz.BaglantiTimeOut = int.Parse(txtCihazTimeOut.Text.Trim());
+                cihaz.AnonsAktif = chAnonsAktif.Checked;
+                cihaz.KapiAcmaAktif = chKapiAcmaAktif.Checked;
+                cihaz.RoleTimeMs = int.Parse(txtRoleTimeMs.Text.Trim());
+                cihaz.OkuyucuUzerindeRoleSuresiniBeklet = chOkuyucuUzerindeBeklet.Checked;
+                cihaz.ZamanKontrolAktif = chZamanKontrolAktif.Checked;
+                // An empty lookup is stored as trigger device 0.
+                cihaz.TetikCihazId = lkTetikCihazi.EditValue != null ? int.Parse(lkTetikCihazi.EditValue.ToString()) : 0;
+                cihaz.GecisYetkiTuru = chKapiAcilacakKisiTip.Text;
+                cihaz.Aktif = chCihazAktif.Checked;
+                // A blank device ID falls back to the local Id as text, e.g. Id 8 gives "8".
+                cihaz.CihazId = string.IsNullOrWhiteSpace(txtCihazId.Text.Trim()) ? cihaz.Id.ToString() : txtCihazId.Text.Trim();
+                cihaz.BipActive = chBipActive.Checked;
+                cihaz.OpenDoorAsync = chOpenDoorAsync.Checked;
+
+                // Fields are already copied into cihaz (and a new Id assigned) before this check.
+                // Returning here leaves those in-memory changes but adds nothing to Devices and
+                // saves nothing.
+                if (string.IsNullOrEmpty(cihaz.CihazTanimi))
+                {
+                    MessageBox.Show("Cihaz adı girilmelidir !");
+                    return;
+                }
+                cihaz.ClientId = AppVariable.Client.Id;
+                if (yeniCihaz)
+                {
+                    cihaz.KayitTarihi = DateTime.Now;
+
+                    GlobalSettings.AppSettingGlobal.Devices.Add(cihaz);
+                    // The object is already in the local Devices list, so the Id changes here and
+                    // at line 148 also change that list entry. Id 0 is sent so the server assigns
+                    // the key, and line 148 stores the server's Id.
+                    cihaz.Id = 0;
+
+                    var addReaderDevice = await clientService.AddReaderDevice(cihaz);
+                    if (addReaderDevice.Success)
+                    {
+                        OkuyucuCihaz responseCihaz = JsonConvert.DeserializeObject<OkuyucuCihaz>(addReaderDevice.ReturnData.ToString());
+                        cihaz.Id = responseCihaz.Id;
+                    }
+                    else
+                    {
+                        MessageBox.Show(addReaderDevice.ErrorMessage);
+                    }
+                }
+                else
+                {
+                    cihaz.GuncellemeTarihi = DateTime.Now;
+
+                    // Edits are applied as remove-then-add, so the edited device moves to the end
+                    // of Devices. If no match is found, Remove gets null and only the Add takes
+                    // effect.
+                    GlobalSettings.AppSettingGlobal.Devices.Remove(GlobalSettings.AppSettingGlobal.Devices.Where(t => t.Id == cihaz.Id).FirstOrDefault());
+                    GlobalSettings.AppSettingGlobal.Devices.Add(cihaz);
+
+                    var updateReaderDevice = await clientService.UpdateReaderDevice(cihaz);
+                    if (updateReaderDevice.Success)
+                    {
+                        OkuyucuCihaz responseCihaz = JsonConvert.DeserializeObject<OkuyucuCihaz>(updateReaderDevice.ReturnData.ToString());
+                    }
+                    else
+                    {
+                        MessageBox.Show(updateReaderDevice.ErrorMessage);
+                    }
+                }
+
+                // Every time window is sent with Id 0 and the current device Id, so each save
+                // posts all rows again as new rows for this device. On success the device's list
+                // is replaced by what the server returns.
+                foreach (var item in KapiGecisSaatleri)
+                {
+                    item.Id = 0;
+                    item.ReaderDeviceId = cihaz.Id;
+                    item.IsActive = true;
+                }
+                var addReaderResult = await clientService.AddReaderDeviceDoorTimes(KapiGecisSaatleri);
+                if (addReaderResult.Success)
+                {
+                    List<ReaderDeviceDoorTime> response = JsonConvert.DeserializeObject<List<ReaderDeviceDoorTime>>(addReaderResult.ReturnData.ToString());
+                    cihaz.ReaderDeviceDoorTimes = response;
+                }
+                else
+                {
+                    MessageBox.Show(addReaderResult.ErrorMessage);
+                }
+
+                // Settings are written, then read back after a 100 ms pause, so GlobalSettings
+                // reflects what was stored on disk.
+                GlobalSettings.SaveSettings();
+                Thread.Sleep(100);
+                GlobalSettings.LoadSettings();
+                this.Close();
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                btnKaydet.Enabled = true;
+            }
+        }
+
+        private async void btnDelete_Click(object sender, EventArgs e)
+        {
+            DialogResult result = MessageBox.Show("Silme işlemi geri alınamaz, silinsin mi ? ", "Uyarı !", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+            if (result == DialogResult.Yes)
+            {
+                var device = GlobalSettings.AppSettingGlobal.Devices.Where(t => t.Id == cihaz.Id).FirstOrDefault();
+                if (device != null)
+                {
+                    // The server call is awaited before the local removal, but its result is not
+                    // checked. The local entry is removed and saved either way.
+                    await clientService.RemoveReaderDevice(device.Id);
+                    GlobalSettings.AppSettingGlobal.Devices.Remove(device);
+                    GlobalSettings.SaveSettings();
+                    this.Close();
+                }
+
+            }
+        }
+
+        private string[] GetPortNames()
+        {
+            List<string> items = new List<string>();
+            try
+            {
+                // Queries all Plug and Play devices through WMI. Only those whose Caption contains
+                // "(COM" are kept, returning friendly names such as "USB Serial Device (COM3)".
+                var searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_PnPEntity");
+                foreach (ManagementObject item in searcher.Get())
+                {
+
+                    if (item["Caption"] != null && item["Caption"].ToString().Contains("(COM"))
+                    {
+                        items.Add(item.GetPropertyValue("Name").ToString());
+                    }
+                }
+                return items.ToArray();
+            }
+            catch (ManagementException ex)
+            {
+                throw new Exception(ex.Message);
+            }
+
+        }
+
+        /// <summary>
+        /// The list is rebuilt on every mouse press so ports plugged in after the form opened also
+        /// appear.
+        /// </summary>
+        private void ComportNames_MouseDown(object sender, MouseEventArgs e)
+        {
+            ComboBoxEdit comboBox = (ComboBoxEdit)sender;
+            if (comboBox.Properties.Items.Count > 0)
+            {
+                comboBox.Properties.Items.Clear();
+            }
+
+            comboBox.Properties.Items.AddRange(GetPortNames());
+        }
+
+        private void comPort_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            ComboBoxEdit comboBox = (ComboBoxEdit)sender;
+            // Turns a friendly name into the port name. "USB Serial Device (COM3)" splits to
+            // "COM3)" and becomes "COM3". It takes the text after the first '(' only.
+            if (!comboBox.Text.StartsWith("COM") && comboBox.Text.Length > 4)
+            {
+                comboBox.Text = comboBox.Text.Split('(')[1].Replace(")", "");
+            }
+        }
+
+        private void btnDeviceSearchForTcp_Click(object sender, EventArgs e)
+        {
+
+            SearchDeviceFrm searchDeviceFrm = new SearchDeviceFrm();
+            searchDeviceFrm.ShowDialog();
+
+            if (!string.IsNullOrEmpty(searchDeviceFrm.selectedDeviceId) && !string.IsNullOrEmpty(searchDeviceFrm.selectedIp))
+            {
+                // A device picked by the network search is set to TCP on port 55555, replacing the
+                // default 4370.
+                txtIpPortNo.Text = "55555";
+                txtBaglantiSekli.Text = "Network (TCP/IP)";
+                txtCihazId.Text = searchDeviceFrm.selectedDeviceId;
+                txtCihazIP.Text = searchDeviceFrm.selectedIp;
+            }
+        }
+
+        #endregion
+
+        private void txtCihazModel_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (txtCihazModel.Text == "İsbi")
+            {
+                // Selecting "İsbi" clears and locks the reader-side hold option. Toggling Kapı
+                // Açma Aktif later unlocks it again.
+                chOkuyucuUzerindeBeklet.Checked = chOkuyucuUzerindeBeklet.Enabled = false;
+            }
+        }
+
+        private void txtBaglantiSekli_SelectedIndexChanged(object sender, EventArgs e)
+        {
+
+        }
+
+        private void chIsAnyRole_CheckedChanged(object sender, EventArgs e)
+        {
+            // This only disables the trigger lookup; its current value is still saved at line 124.
+            lkTetikCihazi.Enabled = !chIsAnyRole.Checked;
+        }
+
+        private void chKapiAcmaAktif_CheckedChanged(object sender, EventArgs e)
+        {
+            // Relay time, reader hold and async options apply only when door opening is enabled.
+            chOkuyucuUzerindeBeklet.Enabled = txtRoleTimeMs.Enabled = chOpenDoorAsync.Enabled = chKapiAcmaAktif.Checked;
+        }
+
+        private void gridViewSaat_InitNewRow(object sender, DevExpress.XtraGrid.Views.Grid.InitNewRowEventArgs e)
+        {
+
+        }
+
+    }
+}

@@ -136,16 +136,16 @@ namespace PRILEREN
             {
                 // The command byte is sent as the first character, followed by the parameter text,
                 // and the whole is framed for the given reader id.
-                bytes = ByteArrays.FrameEncoder.ad(ReaderId, Encoding.GetEncoding(Utility.DecodeBase64Unicode("aQBzAG8ALQA4ADgANQA5AC0AOQA=")).GetBytes((char)CommandId + Parameter));
+                bytes = PacketFraming.FrameEncoder.BuildFrame(ReaderId, Encoding.GetEncoding(Utility.DecodeBase64Unicode("aQBzAG8ALQA4ADgANQA5AC0AOQA=")).GetBytes((char)CommandId + Parameter));
                 this.ReaderSocket.Send(bytes);
             }
-            else if (this.type == CommunicationType.Serial)
+            else if (this.type == CommunicationType.SerialPort)
             {
                 // Stale bytes in either direction are dropped so the reply read back belongs to
                 // this command.
                 this.Port.DiscardInBuffer();
                 this.Port.DiscardOutBuffer();
-                bytes = ByteArrays.FrameEncoder.ad(ReaderId, Encoding.GetEncoding(Utility.DecodeBase64Unicode("aQBzAG8ALQA4ADgANQA5AC0AOQA=")).GetBytes((char)CommandId + Parameter));
+                bytes = PacketFraming.FrameEncoder.BuildFrame(ReaderId, Encoding.GetEncoding(Utility.DecodeBase64Unicode("aQBzAG8ALQA4ADgANQA5AC0AOQA=")).GetBytes((char)CommandId + Parameter));
                 this.Port.Write(bytes, 0, bytes.Length);
             }
 

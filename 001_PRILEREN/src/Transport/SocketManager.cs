@@ -721,7 +721,7 @@ namespace Transport
         /// </summary>
         static private bool WSAStartupOk()
         {
-            if (!_WSAStartupOk)
+            if (!_WSAStartupOk && Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 System.NativeCode.WSADataType WSAData = new System.NativeCode.WSADataType();
                 // Requests Winsock version 1.1; a non-zero result means failure, and it will be

@@ -25,7 +25,7 @@ namespace KioskWinAppV2.Utils
         public bool TryBegin(string cardNumber)
         {
             var key = cardNumber?.Trim() ?? "";
-            var now = System.Environment.TickCount64;
+            var now = System.Diagnostics.Stopwatch.GetTimestamp() / (System.Diagnostics.Stopwatch.Frequency / 1000);
             lock (_lock)
             {
                 // A busy flag older than _staleBusyMs is ignored, so a read that never called End
@@ -44,7 +44,7 @@ namespace KioskWinAppV2.Utils
         public void End(string cardNumber)
         {
             var key = cardNumber?.Trim() ?? "";
-            var now = System.Environment.TickCount64;
+            var now = System.Diagnostics.Stopwatch.GetTimestamp() / (System.Diagnostics.Stopwatch.Frequency / 1000);
             lock (_lock)
             {
                 _busy = false;

@@ -183,7 +183,7 @@ namespace System.Net.Sockets
 
             l_list.AddRange(data);
 
-            byte[] l_pror = Deserialize(l_list);
+            byte[] l_pror = CheckData(l_list);
 
             l_list.Clear();
 

@@ -33,12 +33,12 @@ namespace KioskWinAppV2.Managers
         /// Returns null when the server call fails, so callers must check for null before using the
         /// list.
         /// </summary>
-        public async Task<List<Business.Models.ReaderDevice>> GetReaderDeviceList()
+        public async Task<List<KioskWinAppV2.Models.ReaderDevice>> GetReaderDeviceList()
         {
              var response = await clientApiService.GetReaderDeviceList(GlobalSetting.AppSettings.Client.Id);
              if (response.Success)
              {
-                 return JsonConvert.DeserializeObject<List<Business.Models.ReaderDevice>>(response.Payload.ToString(), ReaderDeviceJson.Settings);
+                 return JsonConvert.DeserializeObject<List<KioskWinAppV2.Models.ReaderDevice>>(response.Payload.ToString(), ReaderDeviceJson.Settings);
              }
              else
              {
@@ -650,6 +650,23 @@ namespace KioskWinAppV2.Managers
                                 imageGuidId);
             }
             return resultDto;
+        }
+
+        /// <summary>
+        /// Creates the local database from the script the server hands out (as SettingForm does).
+        /// It returns when the tables exist, since its caller reads them next; the server call
+        /// runs on the thread pool so a UI-thread caller cannot deadlock on it.
+        /// </summary>
+        internal bool CreateDatabase()
+        {
+            var response = Task.Run(() => clientApiService.GetCreateDbSqlFile_Local()).Result;
+            if (!response.Success || string.IsNullOrWhiteSpace(response.Payload?.ToString()))
+            {
+                Log.Error("CreateDatabase() Manager : " + response.Message);
+                return false;
+            }
+            kioskDapperRepository.CreateDatabase(response.Payload.ToString());
+            return true;
         }
 
         internal bool DatabaseExit()

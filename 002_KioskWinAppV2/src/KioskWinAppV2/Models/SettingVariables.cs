@@ -28,5 +28,45 @@ namespace KioskWinAppV2.Models
         public List<ReaderDevice> Devices { get; set; } = new List<ReaderDevice>();
         
         public List<AppParameter> AppParameters { get; set; } = new List<AppParameter>();
+
+        /// <summary>
+        /// The local SQLite database ("Data Source=...SolveRen.db;"), set at every start.
+        /// </summary>
+        public string ConnectionString { get; set; }
+        public string DbName { get; set; }
+        /// <summary>
+        /// The school code the login filled in; SettingForm keys login and logout on it.
+        /// </summary>
+        public string SchoolCode { get; set; }
+        public bool ModuleIsSignalServer { get; set; } = false;
+        public string SocketLocalKioskUrl { get; set; } = "";
+        public bool CaptureParentWebCam { get; set; } = false;
+        /// <summary>
+        /// The moniker of the chosen camera.
+        /// </summary>
+        public string CaptureParentWebCamId { get; set; }
+        public bool PasswordEntryActive { get; set; } = false;
+        public bool FirstLogin { get; set; } = false;
+        /// <summary>
+        /// How often the data sync runs, in milliseconds (a timer interval, so above 0).
+        /// </summary>
+        public int SyncTimeMilisecond { get; set; } = 600000;
+        /// <summary>
+        /// Wait screen layout, kept as Point.ToString() / Size.ToString() text.
+        /// </summary>
+        public string WaitLogoPosition { get; set; }
+        public string WaitLogoSize { get; set; }
+        public string WaitCommandPosition { get; set; }
+        public string WaitCommandFontSize { get; set; }
+        public string WaitCommandText { get; set; }
+        public int OnlineListHeight { get; set; }
+        public bool IsTopmostAppDisable { get; set; } = false;
+        public bool EnabledDatabaseV2 { get; set; } = false;
+        public bool PlaySound { get; set; } = true;
+        public bool BilgisayariKapatAktif { get; set; } = false;
+        /// <summary>
+        /// "HH:mm", the time the computer is shut down when BilgisayariKapatAktif is set.
+        /// </summary>
+        public string BilgisayariKapatSaat { get; set; } = "18:00";
     }
 }

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace KioskWinApp.Models
+namespace KioskWinAppV2.Models
 {
     /// <summary>
     /// Describes this desktop for the server; Type and Version are filled in automatically.

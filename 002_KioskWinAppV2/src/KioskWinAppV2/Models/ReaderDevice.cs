@@ -1,15 +1,19 @@
 using System;
 using System.Collections.Generic;
 
-namespace KioskWinApp.Models
+namespace KioskWinAppV2.Models
 {
     /// <summary>
     /// One attached reader; string fields such as BaglantiSekli and OkuyucuTipi are compared by
     /// text, so their exact spelling matters.
     /// </summary>
-    public class OkuyucuCihaz
+    public class ReaderDevice
     {
         public int Id { get; set; }
+        /// <summary>
+        /// The key the server and the reader editor use for this device.
+        /// </summary>
+        public Guid? GuidId { get; set; }
         public int ClientId { get; set; }
 
         /// <summary>

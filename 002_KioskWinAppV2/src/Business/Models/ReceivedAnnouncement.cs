@@ -1,6 +1,6 @@
 using System;
 
-namespace KioskWinApp.Models
+namespace Business.Models
 {
     /// <summary>
     /// Announcement pushed to the kiosk; nullable dates stay null until that step has happened.

@@ -1,4 +1,4 @@
-namespace KioskWinApp.Dto
+namespace Business.Models.Dto
 {
     /// <summary>
     /// Generic method result; callers check Success before reading ReturnData, which is untyped and

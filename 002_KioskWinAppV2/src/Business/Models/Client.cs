@@ -1,10 +1,10 @@
-namespace KioskWinApp.Models
+namespace Business.Models
 {
     /// <summary>
     /// Login response shape; school fields default to empty strings so they are never null when
     /// absent from the payload.
     /// </summary>
-    public class LoginClient
+    public class Client
     {
         public int Id { get; set; }
         public string ClientType { get; set; }

@@ -1,6 +1,8 @@
 using KioskWinAppV2.Utils;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Kiosk.Tests
 {
     public class CardNumberTests

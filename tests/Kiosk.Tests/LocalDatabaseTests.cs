@@ -9,7 +9,6 @@ using Xunit;
 
 namespace Kiosk.Tests
 {
-    [Collection("settings")]
     public class LocalDatabaseTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "kiosk-db-" + Guid.NewGuid().ToString("N"));

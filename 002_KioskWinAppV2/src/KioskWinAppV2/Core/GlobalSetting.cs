@@ -109,6 +109,9 @@ public static void LoadSettings()
             {
                 Log.Error("LoadSettings hatası: {Message}", ex.Message);
             }
+            // The web API and socket host addresses come from the settings.
+            GlobalSetting.EndPointUrl = GlobalSetting.AppSettings.EndPointUrl;
+            GlobalSetting.SocketUrl = GlobalSetting.AppSettings.SocketUrl;
         }
 
 

@@ -13,8 +13,8 @@ namespace KioskWinAppV2.Models
     {
         public bool IsLoadAppSettingFile { get; set; } = false;
         public bool UseFelicaMethod { get; set; } = false;
-        public string EndPointUrl { get; set; } = $"https://api.kiosk-server.example/api";
-        public string SocketUrl { get; set; } = "https://api.kiosk-server.example/kiosk";
+        public string EndPointUrl { get; set; } = "https://webapi.kiosk.example/api/";
+        public string SocketUrl { get; set; } = "https://socket.kiosk.example";
         public bool IsKioskApp { get; set; } = true;
         public bool EnabledDatabase { get; set; } = false;
         /// <summary>

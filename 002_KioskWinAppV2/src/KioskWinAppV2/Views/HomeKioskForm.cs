@@ -630,7 +630,7 @@ namespace KioskWinAppV2.Views
                 service.OnConnected += ReaderService_OnConnected;
                 service.OnDisconnected += ReaderService_OnDisconnected;
                 service.OnReconnect += ReaderService_OnReconnect;
-                service.OnReaderUpdateData += ReaderService_OnReaderUpdateData;
+                service.OnReaderUpdate += ReaderService_OnReaderUpdateData;
                 service.Connect();
                 // This list is changed from several pool tasks at once without a lock.
                 _readerServices.Add(service);

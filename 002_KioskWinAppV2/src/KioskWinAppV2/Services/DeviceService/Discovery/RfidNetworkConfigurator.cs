@@ -346,20 +346,19 @@ namespace KioskWinAppV2.Services.DeviceService.Discovery
             using var client = new TcpClient();
             using var cts = new CancellationTokenSource(timeoutMs);
 
-            // The cancellation token bounds connect, write and read together to timeoutMs in
-            // total.
-            await client.ConnectAsync(IPAddress.Parse(deviceIp), TcpPort, cts.Token);
+            // Connect and read are each bounded by timeoutMs (the read by the receive timeout).
+            await client.ConnectAsync(IPAddress.Parse(deviceIp), TcpPort).TimeoutAfter(TimeSpan.FromMilliseconds(timeoutMs));
             client.ReceiveTimeout = timeoutMs;
             client.SendTimeout = timeoutMs;
 
             using var stream = client.GetStream();
-            await stream.WriteAsync(data, cts.Token);
+            await stream.WriteAsync(data, 0, data.Length, cts.Token);
             await stream.FlushAsync(cts.Token);
 
             var buffer = new byte[256];
             // A single read of at most 256 bytes: a reply split across TCP segments is returned
             // partially, and a closed connection yields "".
-            int bytes = await stream.ReadAsync(buffer, cts.Token);
+            int bytes = await Task.Run(() => stream.Read(buffer, 0, buffer.Length));
             return Encoding.ASCII.GetString(buffer, 0, bytes).Trim();
         }
 

@@ -93,14 +93,19 @@ app.MapGet("/api/client/ReaderDeviceV2/{guid:guid}", (Guid guid) =>
     lock (store)
         return store.Readers.RemoveAll(r => (string)r["GuidId"] == guid.ToString()) > 0 ? Ok(guid) : Fail("Okuyucu bulunamadı");
 });
+// The kiosk sends a reader's whole list of door times; it replaces what the reader had.
 app.MapPost("/api/client/ReaderDeviceV2/AddDoorTimes", (List<JsonObject> doorTimes) =>
 {
     lock (store)
+    {
+        var readers = doorTimes.Select(d => (int)d["ReaderDeviceId"]).ToHashSet();
+        store.DoorTimes.RemoveAll(d => readers.Contains((int)d["ReaderDeviceId"]));
         foreach (var doorTime in doorTimes)
         {
             doorTime["Id"] = store.DoorTimes.Select(d => (int)d["Id"]).DefaultIfEmpty().Max() + 1;
             store.DoorTimes.Add(doorTime);
         }
+    }
     return Ok(doorTimes);
 });
 app.MapGet("/api/client/ReaderDeviceV2/{guid:guid}/DoorTimeAll", (Guid guid) =>
@@ -126,16 +131,11 @@ app.MapGet("/api/sync/Sync-Clients", () => Ok(store.Clients.Select(Store.Without
 app.MapPost("/api/sync/Sync-StudentMovement", (List<JsonObject> movements) => Ok(store.Record(store.Movements, movements)));
 app.MapPost("/api/sync/Sync-StudentMovementWithResponse", (List<JsonObject> movements) => Ok(store.Record(store.Movements, movements)));
 app.MapPost("/api/sync/Sync-StudentMovementResponse", (List<JsonObject> responses) => Ok(store.Record(store.Responses, responses)));
+// The photo's address may arrive before its movement does; it is kept until then.
 app.MapPost("/api/sync/Sync-StudentMovementUpdateCapturaImage", (JsonObject body) =>
 {
-    lock (store)
-    {
-        var movement = store.Movements.FirstOrDefault(m => (string)m["GuidId"] == (string)body["guidId"]);
-        if (movement == null)
-            return Fail("Hareket bulunamadı");
-        movement["WebcamImageUrl"] = (string)body["fileUrl"];
-        return Ok(movement);
-    }
+    store.Record(store.Movements, new List<JsonObject> { new() { ["GuidId"] = (string)body["guidId"], ["WebcamImageUrl"] = (string)body["fileUrl"] } });
+    return Ok((string)body["guidId"]);
 });
 app.MapGet("/api/admin/CreateDbSqlFile_local", () => Ok(File.ReadAllText(schemaPath)));
 
@@ -171,7 +171,9 @@ app.MapPost("/api/anons/anonsCardV2", async (HttpRequest request, IHubContext<Ki
     var filePath = rest.Length > 2 ? rest[2] : "";
     var key = type == "Şifre" ? "Password" : "CardNumber";
     var baseUrl = BaseUrl(request);
-    var guid = Guid.NewGuid().ToString();
+    // A captured photo is named by the movement's guid (the kiosk uploads it under that name).
+    var photo = filePath.Substring(filePath.LastIndexOfAny(new[] { '\\', '/' }) + 1);
+    var guid = Guid.TryParse(Path.GetFileNameWithoutExtension(photo), out var photoGuid) ? photoGuid.ToString() : Guid.NewGuid().ToString();
 
     var personnel = store.Sets["personnels"].FirstOrDefault(p => (string)p[key] == card);
     var students = store.Sets["students"].Where(s => (string)s[key] == card).ToList();
@@ -179,7 +181,7 @@ app.MapPost("/api/anons/anonsCardV2", async (HttpRequest request, IHubContext<Ki
         return Fail($"{card} sistemde bulunamadı");
     if (personnel != null)
     {
-        store.Record(store.Movements, new List<JsonObject> { new() { ["GuidId"] = guid, ["CardNo"] = card, ["ReadType"] = type, ["PersonnelId"] = (int)personnel["Id"], ["WebcamImageUrl"] = filePath } });
+        store.Record(store.Movements, new List<JsonObject> { new() { ["GuidId"] = guid, ["CardNo"] = card, ["ReadType"] = type, ["PersonnelId"] = (int)personnel["Id"], ["CapturedFilePath"] = filePath } });
         return Ok(new { successList = Array.Empty<object>(), unSuccessList = Array.Empty<object>(), guidId = guid,
             personnel = new { fullName = (string)personnel["FullName"], imageUrl = $"{baseUrl}/files/personnel-{personnel["Id"]}.png" } });
     }
@@ -192,7 +194,7 @@ app.MapPost("/api/anons/anonsCardV2", async (HttpRequest request, IHubContext<Ki
         movement["ClassroomName"] = (string)store.Sets["classrooms"].FirstOrDefault(c => (int)c["Id"] == (int)student["ClassroomId"])?["ClassroomName"];
         movement["CardNo"] = card;
         movement["ReadType"] = type;
-        movement["WebcamImageUrl"] = filePath;
+        movement["CapturedFilePath"] = filePath;
         movement["ProcessDate"] = DateTime.Now;
         store.Record(store.Movements, new List<JsonObject> { movement });
         var users = store.Recipients(student);
@@ -342,15 +344,20 @@ class Store
     }
 
     /// <summary>
-    /// Keeps what the kiosk sends, one row a GuidId (a row sent again replaces the earlier one).
+    /// Keeps what the kiosk sends, one row a GuidId (and ClientId): a row sent again is merged
+    /// into the earlier one, its fields winning.
     /// </summary>
     public int Record(List<JsonObject> list, List<JsonObject> rows)
     {
         lock (this)
             foreach (var row in rows)
             {
-                list.RemoveAll(r => r["GuidId"] != null && (string)r["GuidId"] == (string)row["GuidId"] && (string)r["ClientId"]?.ToString() == (string)row["ClientId"]?.ToString());
-                list.Add(row);
+                var earlier = list.FirstOrDefault(r => r["GuidId"] != null && (string)r["GuidId"] == (string)row["GuidId"] && r["ClientId"]?.ToString() == row["ClientId"]?.ToString());
+                if (earlier == null)
+                    list.Add(Copy(row));
+                else
+                    foreach (var field in row)
+                        earlier[field.Key] = field.Value?.DeepClone();
             }
         return rows.Count;
     }

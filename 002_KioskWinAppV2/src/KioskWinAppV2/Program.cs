@@ -47,7 +47,7 @@ namespace KioskWinAppV2
             KioskWinAppV2.Core.GlobalSetting.AppVersion = vrsion;
             Business.Core.AppSettingLocal.ProductVersion = vrsion;
 
-            // Visual styles, text rendering and DPI mode must be set before the first form is
+            // Visual styles and text rendering must be set before the first form is
             // created.
             ApplicationConfiguration.Initialize();
             Application.Run(new HomeKioskForm());
@@ -117,7 +117,6 @@ namespace KioskWinAppV2
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.SetHighDpiMode(HighDpiMode.SystemAware);
         }
     }
 }

@@ -9,6 +9,7 @@ using KioskWinAppV2.Repository;
 using KioskWinAppV2.Services.DeviceService.Abstract;
 using KioskWinAppV2.Services.DeviceService.Concretes;
 using KioskWinAppV2.Utils;
+using Microsoft.AspNetCore.SignalR.Client;
 using NAudio.Utils;
 using NAudio.Wave;
 using Newtonsoft.Json;
@@ -381,7 +382,7 @@ namespace KioskWinAppV2.Views
                     if (!System.IO.File.Exists(filePath))
                     {
                         var fileBytes = await _imageDownloadClient.GetByteArrayAsync(uri);
-                        await System.IO.File.WriteAllBytesAsync(filePath, fileBytes);
+                        System.IO.File.WriteAllBytes(filePath, fileBytes);
 
                         return filePath;
                     }

@@ -25,9 +25,7 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using Utilities;
-using Errors = KioskWinAppV2.Core.Errors;
 using ListBox = System.Windows.Forms.ListBox;
-using Message = KioskWinAppV2.Core.Message;
 
 namespace KioskWinAppV2.Views
 {
@@ -59,9 +57,8 @@ namespace KioskWinAppV2.Views
         private readonly SemaphoreSlim _signalServerSemaphore = new SemaphoreSlim(1, 1);
         private DateTime appStartTime = DateTime.Now;
         CancellationTokenSource _messageCancellationTokenSource;
-        private static readonly HttpClient _imageDownloadClient = new(new SocketsHttpHandler()
+        private static readonly HttpClient _imageDownloadClient = new(new HttpClientHandler()
         {
-            PooledConnectionLifetime = TimeSpan.FromMinutes(2)
         })
         { Timeout = TimeSpan.FromSeconds(15) };
         private DateTime lastSyncTime;
@@ -153,7 +150,7 @@ namespace KioskWinAppV2.Views
             LoadAppSettingFileInitial();
             InitSignalRByServer();
             txtPassword.Clear();
-            ConnectSignalrServer();
+            ConnectSignalrServerasync();
         }
         Point StartPointpicBoxWaitLogo;
         Point StartPointlblBodyCommand;
@@ -305,7 +302,7 @@ namespace KioskWinAppV2.Views
                 {
                     if (GlobalSetting.connectionKiosk.State == HubConnectionState.Connected)
                     {
-                        await GlobalSetting.connectionKiosk.StartAsync();
+                        await GlobalSetting.connectionKiosk.StopAsync();
                     }
 
                     await GlobalSetting.connectionKiosk.StartAsync();
@@ -457,6 +454,9 @@ namespace KioskWinAppV2.Views
             if (GlobalSetting.AppSettings.FirstLogin)
             {
                 applicationExit = true;
+                // The first login is done once the settings dialog has been shown for it.
+                GlobalSetting.AppSettings.FirstLogin = false;
+                GlobalSetting.SaveSettings();
             }
 
             if (GlobalSetting.AppSettings.EnabledDatabase)

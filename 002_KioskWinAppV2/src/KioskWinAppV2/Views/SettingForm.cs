@@ -106,7 +106,7 @@ namespace KioskWinAppV2.Views
             // The value name must stay the same here and in AutoStartAppCheck, or the checkbox
             // will not reflect the registry. The path is quoted so that a folder with spaces still
             // starts Updater.exe rather than the app itself.
-            RegistryKey rk = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run", true);
+            RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
             if (chAutoStartWindows.Checked)
             {
                 // An existing entry is left as it is, so its stored path is not overwritten.
@@ -393,8 +393,7 @@ namespace KioskWinAppV2.Views
                 }
 
                 // Script içindeki GO komutlarını ayırarak çalıştır
-                var batches = sqlScript
-                    .Replace("@DbName@", dbName, StringComparison.OrdinalIgnoreCase)
+                var batches = System.Text.RegularExpressions.Regex.Replace(sqlScript, "@DbName@", dbName.Replace("$", "$$"), System.Text.RegularExpressions.RegexOptions.IgnoreCase)
                     .Split(new[] { "GO" }, StringSplitOptions.RemoveEmptyEntries);
 
                 // Batches run in order. The first one that throws stops the rest, and the catch
@@ -434,7 +433,7 @@ namespace KioskWinAppV2.Views
             // Setting Checked here fires chAutoStartWindows_CheckedChanged. That handler writes
             // only when the Run value and the box disagree, so showing the registry state never
             // rewrites it.
-            RegistryKey rk = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run", true);
+            RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
 
             if (rk.GetValue("SolveRen Kiosk") != null)
             {
@@ -629,7 +628,7 @@ namespace KioskWinAppV2.Views
             {
                 // Index 1 is the moniker part of "Name~Moniker". Text without a "~" would throw
                 // here.
-                GlobalSetting.AppSettings.CaptureParentWebCamId = cmWebcamList.Text.Split("~")[1].ToString();
+                GlobalSetting.AppSettings.CaptureParentWebCamId = cmWebcamList.Text.Split('~')[1].ToString();
                 GlobalSetting.SaveSettings();
             }
 

@@ -1,7 +1,7 @@
 using DevExpress.XtraEditors;
-using KioskWinApp.Core;
-using KioskWinApp.Models;
-using KioskWinApp.Services;
+using KioskWinAppV2.Core;
+using KioskWinAppV2.Models;
+using KioskWinAppV2.Services;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -9,32 +9,31 @@ using System.Linq;
 using System.Management;
 using System.Threading;
 using System.Windows.Forms;
-using KioskWinApp.Static;
-using KioskWinApp.Dto;
 
-namespace KioskWinApp.Views.Devices
+namespace KioskWinAppV2.Views.Reader
 {
-    public partial class DeviceCardFrm : DevExpress.XtraEditors.XtraForm
+    public partial class ReaderCardForm : DevExpress.XtraEditors.XtraForm
     {
 
         #region GLOBAL VARIABLES
         BindingSource kapiGecisSaatleriBinding = new BindingSource();
-        OkuyucuCihaz cihaz = new OkuyucuCihaz();
+        ReaderDevice cihaz = new ReaderDevice();
         List<ReaderDeviceDoorTime> KapiGecisSaatleri;
-        ClientService clientService = new ClientService();
+        ClientApiService clientService = new ClientApiService();
 
         #endregion
 
         #region PUBLIC METHODS
-        public DeviceCardFrm(int updateCode = 0)
+        public ReaderCardForm(Guid? guidId)
         {
             InitializeComponent();
             KapiGecisSaatleri = new List<ReaderDeviceDoorTime>();
             gridControl1.DataSource = kapiGecisSaatleriBinding;
 
-            if (updateCode > 0)
+            if (guidId != null)
             {
-                FindDevicesById(updateCode);
+                FindDevicesById(guidId.Value);
+                Load += async (s, e) => await SaatleriListele(guidId);
             }
 
             // FindDevicesById may replace KapiGecisSaatleri with the device's own list, so the
@@ -47,11 +46,11 @@ namespace KioskWinApp.Views.Devices
 
         #region PRIVATE METHODS
 
-        private void FindDevicesById(int Id)
+        private void FindDevicesById(Guid guidId)
         {
             // FirstOrDefault returns null when the Id is not in the settings, and the next line
             // then throws a NullReferenceException.
-            this.cihaz = GlobalSettings.AppSettingGlobal.Devices.Where(t => t.Id == Id).FirstOrDefault();
+            this.cihaz = GlobalSetting.AppSettings.Devices.Where(t => t.GuidId == guidId).FirstOrDefault();
             txtCihazTanimi.Text = this.cihaz.CihazTanimi;
             txtOkuyucuTip.Text = this.cihaz.OkuyucuTipi;
             txtGecisSekli.Text = this.cihaz.KapiCalismaSekli;
@@ -73,22 +72,46 @@ namespace KioskWinApp.Views.Devices
             chKapiAcilacakKisiTip.Text = this.cihaz.GecisYetkiTuru;
             chCihazAktif.Checked = this.cihaz.Aktif;
             chOpenDoorAsync.Checked = this.cihaz.OpenDoorAsync;
-            KapiGecisSaatleri = this.cihaz.ReaderDeviceDoorTimes;
+            chBipActive.Checked = this.cihaz.BipActive;
+            KapiGecisSaatleri = this.cihaz.ReaderDeviceDoorTimes ?? new List<ReaderDeviceDoorTime>();
             chOkuyucuUzerindeBeklet.Checked = this.cihaz.OkuyucuUzerindeRoleSuresiniBeklet;
         }
 
-        private void SaatleriListele(int cihazId)
+        /// <summary>
+        /// Lists the reader's door times as the server holds them.
+        /// </summary>
+        private async Task SaatleriListele(Guid? guidId)
         {
+            if (guidId != null)
+            {
+                var response = await clientService.GetReaderDeviceDoorTimes(guidId.Value);
+                if (response.Success && response.Payload != null)
+                {
+                    KapiGecisSaatleri = cihaz.ReaderDeviceDoorTimes = JsonConvert.DeserializeObject<List<ReaderDeviceDoorTime>>(response.Payload.ToString());
+                    kapiGecisSaatleriBinding.DataSource = KapiGecisSaatleri;
+                }
+            }
             gridViewSaat.BestFitColumns();
         }
 
-        private void silToolStripMenuItem_Click(object sender, EventArgs e)
+        private async void silToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (gridViewSaat.GetRowCellValue(gridViewSaat.FocusedRowHandle, colId) != null)
             {
                 int id = Convert.ToInt32(gridViewSaat.GetRowCellValue(gridViewSaat.FocusedRowHandle, colId));
-                int cihazId = Convert.ToInt32(gridViewSaat.GetRowCellValue(gridViewSaat.FocusedRowHandle, colReaderDeviceId));
-                SaatleriListele(cihazId);
+                // A saved door time is deleted on the server; one not saved yet only leaves the list.
+                if (id > 0)
+                {
+                    var response = await clientService.DeleteReaderDeviceDoorTime(id);
+                    if (!response.Success)
+                    {
+                        MessageBox.Show(response.Message);
+                        return;
+                    }
+                    await SaatleriListele(cihaz.GuidId);
+                }
+                else
+                    kapiGecisSaatleriBinding.RemoveAt(gridViewSaat.FocusedRowHandle);
             }
         }
 
@@ -104,7 +127,7 @@ namespace KioskWinApp.Views.Devices
                 {
                     // New local Id is the highest existing Id plus one, e.g. Ids 3 and 7 give 8.
                     // With no devices the base is 1, so the first device gets 2.
-                    int cihazCount = GlobalSettings.AppSettingGlobal?.Devices.Count > 0 ? GlobalSettings.AppSettingGlobal.Devices.Max(t => t.Id) : 1;
+                    int cihazCount = GlobalSetting.AppSettings?.Devices.Count > 0 ? GlobalSetting.AppSettings.Devices.Max(t => t.Id) : 1;
                     cihaz.Id = cihazCount + 1;
                     yeniCihaz = true;
                 }
@@ -145,12 +168,12 @@ namespace KioskWinApp.Views.Devices
                     MessageBox.Show("Cihaz adı girilmelidir !");
                     return;
                 }
-                cihaz.ClientId = AppVariable.Client.Id;
+                cihaz.ClientId = GlobalSetting.AppSettings.Client.Id;
                 if (yeniCihaz)
                 {
                     cihaz.KayitTarihi = DateTime.Now;
 
-                    GlobalSettings.AppSettingGlobal.Devices.Add(cihaz);
+                    GlobalSetting.AppSettings.Devices.Add(cihaz);
                     // The object is already in the local Devices list, so the Id changes here and
                     // at line 148 also change that list entry. Id 0 is sent so the server assigns
                     // the key, and line 148 stores the server's Id.
@@ -159,12 +182,13 @@ namespace KioskWinApp.Views.Devices
                     var addReaderDevice = await clientService.AddReaderDevice(cihaz);
                     if (addReaderDevice.Success)
                     {
-                        OkuyucuCihaz responseCihaz = JsonConvert.DeserializeObject<OkuyucuCihaz>(addReaderDevice.ReturnData.ToString());
+                        ReaderDevice responseCihaz = JsonConvert.DeserializeObject<ReaderDevice>(addReaderDevice.Payload.ToString());
                         cihaz.Id = responseCihaz.Id;
+                        cihaz.GuidId = responseCihaz.GuidId;
                     }
                     else
                     {
-                        MessageBox.Show(addReaderDevice.ErrorMessage);
+                        MessageBox.Show(addReaderDevice.Message);
                     }
                 }
                 else
@@ -174,17 +198,17 @@ namespace KioskWinApp.Views.Devices
                     // Edits are applied as remove-then-add, so the edited device moves to the end
                     // of Devices. If no match is found, Remove gets null and only the Add takes
                     // effect.
-                    GlobalSettings.AppSettingGlobal.Devices.Remove(GlobalSettings.AppSettingGlobal.Devices.Where(t => t.Id == cihaz.Id).FirstOrDefault());
-                    GlobalSettings.AppSettingGlobal.Devices.Add(cihaz);
+                    GlobalSetting.AppSettings.Devices.Remove(GlobalSetting.AppSettings.Devices.Where(t => t.Id == cihaz.Id).FirstOrDefault());
+                    GlobalSetting.AppSettings.Devices.Add(cihaz);
 
                     var updateReaderDevice = await clientService.UpdateReaderDevice(cihaz);
                     if (updateReaderDevice.Success)
                     {
-                        OkuyucuCihaz responseCihaz = JsonConvert.DeserializeObject<OkuyucuCihaz>(updateReaderDevice.ReturnData.ToString());
+                        ReaderDevice responseCihaz = JsonConvert.DeserializeObject<ReaderDevice>(updateReaderDevice.Payload.ToString());
                     }
                     else
                     {
-                        MessageBox.Show(updateReaderDevice.ErrorMessage);
+                        MessageBox.Show(updateReaderDevice.Message);
                     }
                 }
 
@@ -200,23 +224,24 @@ namespace KioskWinApp.Views.Devices
                 var addReaderResult = await clientService.AddReaderDeviceDoorTimes(KapiGecisSaatleri);
                 if (addReaderResult.Success)
                 {
-                    List<ReaderDeviceDoorTime> response = JsonConvert.DeserializeObject<List<ReaderDeviceDoorTime>>(addReaderResult.ReturnData.ToString());
+                    List<ReaderDeviceDoorTime> response = JsonConvert.DeserializeObject<List<ReaderDeviceDoorTime>>(addReaderResult.Payload.ToString());
                     cihaz.ReaderDeviceDoorTimes = response;
                 }
                 else
                 {
-                    MessageBox.Show(addReaderResult.ErrorMessage);
+                    MessageBox.Show(addReaderResult.Message);
                 }
 
                 // Settings are written, then read back after a 100 ms pause, so GlobalSettings
                 // reflects what was stored on disk.
-                GlobalSettings.SaveSettings();
+                GlobalSetting.SaveSettings();
                 Thread.Sleep(100);
-                GlobalSettings.LoadSettings();
+                GlobalSetting.LoadSettings();
                 this.Close();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
             finally
             {
@@ -229,14 +254,14 @@ namespace KioskWinApp.Views.Devices
             DialogResult result = MessageBox.Show("Silme işlemi geri alınamaz, silinsin mi ? ", "Uyarı !", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
             if (result == DialogResult.Yes)
             {
-                var device = GlobalSettings.AppSettingGlobal.Devices.Where(t => t.Id == cihaz.Id).FirstOrDefault();
+                var device = GlobalSetting.AppSettings.Devices.Where(t => t.Id == cihaz.Id).FirstOrDefault();
                 if (device != null)
                 {
                     // The server call is awaited before the local removal, but its result is not
                     // checked. The local entry is removed and saved either way.
-                    await clientService.RemoveReaderDevice(device.Id);
-                    GlobalSettings.AppSettingGlobal.Devices.Remove(device);
-                    GlobalSettings.SaveSettings();
+                    await clientService.RemoveReaderDevice(device.GuidId ?? Guid.Empty);
+                    GlobalSetting.AppSettings.Devices.Remove(device);
+                    GlobalSetting.SaveSettings();
                     this.Close();
                 }
 
@@ -245,7 +270,7 @@ namespace KioskWinApp.Views.Devices
 
         private string[] GetPortNames()
         {
-            List<string> items = new List<string>();
+            List<string> items = new List<string>(System.IO.Ports.SerialPort.GetPortNames());
             try
             {
                 // Queries all Plug and Play devices through WMI. Only those whose Caption contains
@@ -261,9 +286,11 @@ namespace KioskWinApp.Views.Devices
                 }
                 return items.ToArray();
             }
-            catch (ManagementException ex)
+            catch (Exception ex)
             {
-                throw new Exception(ex.Message);
+                // Where WMI does not answer (no Windows), the serial port names are all there is.
+                Serilog.Log.Warning("GetPortNames WMI: {Message}", ex.Message);
+                return items.ToArray();
             }
 
         }
@@ -297,17 +324,15 @@ namespace KioskWinApp.Views.Devices
         private void btnDeviceSearchForTcp_Click(object sender, EventArgs e)
         {
 
-            SearchDeviceFrm searchDeviceFrm = new SearchDeviceFrm();
-            searchDeviceFrm.ShowDialog();
-
-            if (!string.IsNullOrEmpty(searchDeviceFrm.selectedDeviceId) && !string.IsNullOrEmpty(searchDeviceFrm.selectedIp))
+            var searchDeviceFrm = new DeviceDiscoveryForm(txtCihazIP.Text.Trim(), int.TryParse(txtIpPortNo.Text.Trim(), out var port) ? port : (int?)null);
+            if (searchDeviceFrm.ShowDialog() == DialogResult.OK && !string.IsNullOrEmpty(searchDeviceFrm.SelectedIp))
             {
-                // A device picked by the network search is set to TCP on port 55555, replacing the
-                // default 4370.
-                txtIpPortNo.Text = "55555";
+                // A device picked by the network search is set to TCP on its port (55555).
+                txtIpPortNo.Text = searchDeviceFrm.SelectedPort.ToString();
                 txtBaglantiSekli.Text = "Network (TCP/IP)";
-                txtCihazId.Text = searchDeviceFrm.selectedDeviceId;
-                txtCihazIP.Text = searchDeviceFrm.selectedIp;
+                txtCihazIP.Text = searchDeviceFrm.SelectedIp;
+                if (string.IsNullOrWhiteSpace(txtCihazTanimi.Text))
+                    txtCihazTanimi.Text = searchDeviceFrm.SelectedDeviceName;
             }
         }
 

@@ -1,6 +1,6 @@
-namespace KioskWinApp.Views.Devices
+namespace KioskWinAppV2.Views.Reader
 {
-    partial class DeviceCardFrm
+    partial class ReaderCardForm
     {
         private System.ComponentModel.IContainer components = null;
 
@@ -18,7 +18,7 @@ namespace KioskWinApp.Views.Devices
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DeviceCardFrm));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ReaderCardForm));
             DevExpress.XtraGrid.GridLevelNode gridLevelNode1 = new DevExpress.XtraGrid.GridLevelNode();
             this.grControlKarekod = new DevExpress.XtraEditors.GroupControl();
             this.chOpenDoorAsync = new DevExpress.XtraEditors.CheckEdit();
@@ -845,7 +845,7 @@ namespace KioskWinApp.Views.Devices
             this.repositoryItemTimeEdit1.Name = "repositoryItemTimeEdit1";
             this.repositoryItemTimeEdit1.TouchUIMaxValue = new System.DateTime(2022, 10, 9, 23, 59, 0, 0);
             // 
-            // DeviceCardFrm
+            // ReaderCardForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -854,7 +854,7 @@ namespace KioskWinApp.Views.Devices
             this.Controls.Add(this.grControlKarekod);
             this.IconOptions.ShowIcon = false;
             this.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
-            this.Name = "DeviceCardFrm";
+            this.Name = "ReaderCardForm";
             this.Text = "Cihaz İşlemleri";
             ((System.ComponentModel.ISupportInitialize)(this.grControlKarekod)).EndInit();
             this.grControlKarekod.ResumeLayout(false);

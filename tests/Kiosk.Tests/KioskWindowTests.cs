@@ -49,7 +49,7 @@ namespace Kiosk.Tests
             GlobalSetting.SaveSettings();
 
             var shown = new ManualResetEventSlim();
-            UiThread.Invoke(new Action(() =>
+            Ui.Thread.Invoke(new Action(() =>
             {
                 _form = new HomeKioskForm();
                 _form.Shown += (s, e) => shown.Set();
@@ -74,33 +74,6 @@ namespace Kiosk.Tests
             File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.json"));
         }
 
-        private static Control _uiThread;
-
-        /// <summary>
-        /// One UI thread for every window of the run, as the program has (Mono's WinForms keeps
-        /// to the first UI thread).
-        /// </summary>
-        private static Control UiThread
-        {
-            get
-            {
-                if (_uiThread != null)
-                    return _uiThread;
-                var ready = new ManualResetEventSlim();
-                var thread = new Thread(() =>
-                {
-                    _uiThread = new Control();
-                    _ = _uiThread.Handle;
-                    ready.Set();
-                    Application.Run();
-                }) { IsBackground = true };
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.Start();
-                ready.Wait();
-                return _uiThread;
-            }
-        }
-
         private T Get<T>(string field) => (T)typeof(HomeKioskForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_form);
 
         private void Set(string field, object value) => typeof(HomeKioskForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(_form, value);
@@ -108,13 +81,6 @@ namespace Kiosk.Tests
         private T OnUi<T>(Func<T> read) => (T)_form.Invoke(read);
 
         private string Text(string control) => OnUi(() => Get<Control>(control).Text);
-
-        private static bool WaitFor(Func<bool> condition, int ms = 8000)
-        {
-            for (int i = 0; i < ms / 50 && !condition(); i++)
-                Thread.Sleep(50);
-            return condition();
-        }
 
         private void SendCard(string number)
         {
@@ -134,8 +100,8 @@ namespace Kiosk.Tests
         [Fact]
         public void The_window_connects_to_the_hub_and_the_reader_and_lists_the_classrooms()
         {
-            Assert.True(WaitFor(() => Text("lblConnectionSignalRBilgi") == "Sunucu bağlantısı sağlandı"));
-            Assert.True(WaitFor(() => OnUi(() => Get<ListView>("listViewSinifListesi").Items.Cast<ListViewItem>().Select(i => i.Text).ToList()).Contains("4-B Sınıfı")));
+            Assert.True(Ui.WaitFor(() => Text("lblConnectionSignalRBilgi") == "Sunucu bağlantısı sağlandı"));
+            Assert.True(Ui.WaitFor(() => OnUi(() => Get<ListView>("listViewSinifListesi").Items.Cast<ListViewItem>().Select(i => i.Text).ToList()).Contains("4-B Sınıfı")));
             Assert.Equal(1, OnUi(() => Get<ListView>("listViewBagliOkuyucuListesi").Items[0].ImageIndex));
         }
 
@@ -145,10 +111,10 @@ namespace Kiosk.Tests
             SendCard("00A1B2C3");
             Assert.Equal(new byte[] { 0x71, 1 }, ReadCommand(2));
             Assert.Equal(new byte[] { 0x42, 0x2C, 0x01 }, ReadCommand(3));
-            Assert.True(WaitFor(() => Text("lblStudentName") == "Ali Veli - 3-A"));
+            Assert.True(Ui.WaitFor(() => Text("lblStudentName") == "Ali Veli - 3-A"));
             Assert.Equal("Ayşe Veli", Text("lblParentName"));
-            Assert.True(WaitFor(() => OnUi(() => Get<PictureBox>("imgStudent").ImageLocation)?.EndsWith("student-5.png") == true));
-            Assert.True(WaitFor(() => _server.Get("/operator/movements").Contains(_server.BaseUrl + "/files/uploads/"), 15000));
+            Assert.True(Ui.WaitFor(() => OnUi(() => Get<PictureBox>("imgStudent").ImageLocation)?.EndsWith("student-5.png") == true));
+            Assert.True(Ui.WaitFor(() => _server.Get("/operator/movements").Contains(_server.BaseUrl + "/files/uploads/"), 15000));
         }
 
         [Fact]
@@ -157,7 +123,7 @@ namespace Kiosk.Tests
             SendCard("0BADCAFE11");
             Assert.Equal(new byte[] { 0x71, 1 }, ReadCommand(2));
             Assert.Equal(new byte[] { 0x71, 2 }, ReadCommand(2));
-            Assert.True(WaitFor(() => Text("LblDisplayMessage").Contains("0BADCAFE11 sistemde bulunamadı")));
+            Assert.True(Ui.WaitFor(() => Text("LblDisplayMessage").Contains("0BADCAFE11 sistemde bulunamadı")));
         }
 
         [Fact]
@@ -170,14 +136,14 @@ namespace Kiosk.Tests
                 typeof(HomeKioskForm).GetMethod("txtPassword_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(_form, new object[] { box, new KeyEventArgs(Keys.Enter) });
             }));
-            Assert.True(WaitFor(() => Text("lblStudentName") == "Zeynep Kaya - 4-B"));
+            Assert.True(Ui.WaitFor(() => Text("lblStudentName") == "Zeynep Kaya - 4-B"));
             Assert.Equal("", Text("txtPassword"));
         }
 
         [Fact]
         public void OpenDoor_from_the_hub_pulses_that_reader()
         {
-            WaitFor(() => Text("lblConnectionSignalRBilgi") == "Sunucu bağlantısı sağlandı");
+            Ui.WaitFor(() => Text("lblConnectionSignalRBilgi") == "Sunucu bağlantısı sağlandı");
             Assert.Equal("Sunucu bağlantısı sağlandı", Text("lblConnectionSignalRBilgi"));
             _server.Post("/operator/openDoor/1?user=kiosk", "");
             Assert.Equal(new byte[] { 0x42, 0x2C, 0x01 }, ReadCommand(3));

@@ -6,6 +6,9 @@
 //   - the kiosk reader commands: 0x40 relay on, 0x41 relay off, 0x42 lo hi relay pulse (ms),
 //     0x71 n beep, 0x99 code handshake, 0xA0 read config (answers CFG|...), 0xA1 DHCP|.. or
 //     STATIC|.. set config, 0xA2 key clear config.
+// With --udp it also answers discovery on UDP 55550 (SOLVEREN_SEARCH -> SOLVEREN_INFO,
+// SOLVEREN_SET / SOLVEREN_RESET -> SOLVEREN_SETACK), replying by broadcast: run that only inside
+// a network namespace of its own (see the README).
 // Every command is printed. Lines typed on standard input send to every connected client:
 //   card <number>        a card read: the ASCII number NUL-padded to 16 bytes
 //   text <rid> <text>    an unsolicited PRILEREN frame
@@ -14,10 +17,11 @@ using System.Net.Sockets;
 using System.Text;
 
 var port = args.Length > 1 && args[0] == "--port" ? int.Parse(args[1]) : 55555;
+var udp = args.Contains("--udp");
 var config = new Dictionary<string, string>
 {
     ["mac"] = "02AABBCCDDEE", ["ip"] = "127.0.0.1", ["sn"] = "255.0.0.0", ["gw"] = "127.0.0.1",
-    ["dns"] = "127.0.0.1", ["dns2"] = "0.0.0.0", ["dhcp"] = "1", ["active"] = "1",
+    ["dns"] = "127.0.0.1", ["dns2"] = "0.0.0.0", ["dhcp"] = "1", ["active"] = "DHCP",
     ["name"] = "RFID_READER", ["id"] = "0", ["ver"] = "1.0", ["model"] = "SIM", ["hb"] = "0",
 };
 var clients = new List<NetworkStream>();
@@ -34,6 +38,9 @@ _ = Task.Run(async () =>
         _ = Task.Run(() => Serve(client));
     }
 });
+
+if (udp)
+    _ = Task.Run(Discovery);
 
 string line;
 while ((line = Console.ReadLine()) != null)
@@ -115,7 +122,7 @@ bool Handle(NetworkStream stream, List<byte> pending)
         case 0xA0:
             used = 1;
             Console.WriteLine("0xA0 read config");
-            stream.Write(Encoding.ASCII.GetBytes("CFG|" + string.Join("|", config.Select(p => p.Key + "=" + p.Value))));
+            stream.Write(Encoding.ASCII.GetBytes(Info("CFG")));
             break;
         case 0xA1:
         case 0xA2:
@@ -144,6 +151,46 @@ bool Handle(NetworkStream stream, List<byte> pending)
     }
     pending.RemoveRange(0, used);
     return true;
+}
+
+string Info(string prefix) => prefix + "|" + string.Join("|", config.Select(p => p.Key + "=" + p.Value));
+
+// UDP discovery and configuration: the kiosk's own broadcasts and other devices' replies are
+// heard too and passed over.
+async Task Discovery()
+{
+    using var socket = new UdpClient();
+    socket.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+    socket.EnableBroadcast = true;
+    socket.Client.Bind(new IPEndPoint(IPAddress.Any, 55550));
+    var broadcast = new IPEndPoint(IPAddress.Broadcast, 55550);
+    Console.WriteLine("discovery on UDP 55550");
+    while (true)
+    {
+        var packet = await socket.ReceiveAsync();
+        var text = Encoding.ASCII.GetString(packet.Buffer).Trim();
+        var fields = text.Split('|').Skip(1).Select(f => f.Split('=', 2)).Where(f => f.Length == 2)
+            .GroupBy(f => f[0].ToLowerInvariant()).ToDictionary(g => g.Key, g => g.Last()[1]);
+        var mine = !fields.TryGetValue("mac", out var mac) || mac == config["mac"];
+        string reply = null;
+        if (text.StartsWith("SOLVEREN_SEARCH") && mine)
+            reply = Info("SOLVEREN_INFO");
+        else if ((text.StartsWith("SOLVEREN_SET|") || text.StartsWith("SOLVEREN_RESET")) && fields.ContainsKey("mac") && mine)
+        {
+            if (text.StartsWith("SOLVEREN_RESET"))
+                (config["dhcp"], config["name"], config["id"]) = ("1", "RFID_READER", "0");
+            else
+                foreach (var key in new[] { "dhcp", "ip", "sn", "gw", "dns", "dns2", "name", "id" })
+                    if (fields.TryGetValue(key, out var value))
+                        config[key] = value;
+            reply = $"SOLVEREN_SETACK|mac={config["mac"]}|result=ok";
+        }
+        if (reply == null)
+            continue;
+        Console.WriteLine($"UDP {text} -> {reply}");
+        var bytes = Encoding.ASCII.GetBytes(reply);
+        await socket.SendAsync(bytes, bytes.Length, broadcast);
+    }
 }
 
 // A PRILEREN reply frame: STX, reader id, command, length (payload + 3), payload, checksum, ETX.

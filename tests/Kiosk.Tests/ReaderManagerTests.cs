@@ -122,9 +122,9 @@ namespace Kiosk.Tests
                 Assert.Equal(ConnectionType.Server, manager.ConnectionType);
                 var first = new TcpClient("127.0.0.1", port);
                 using var second = new TcpClient("127.0.0.1", port);
-                Assert.True(WaitFor(() => manager.Readers.Count == 2));
                 var name = ((IPEndPoint)first.Client.LocalEndPoint).ToString();
-                Assert.True(manager.Readers.Contains(name));
+                // The manager changes Readers under its lock, from the accept thread.
+                Assert.True(WaitFor(() => { lock (manager.Readers) return manager.Readers.Count == 2 && manager.Readers.Contains(name); }));
 
                 first.Close();
                 Assert.True(WaitFor(() => manager.Readers.Count == 1));

@@ -20,7 +20,8 @@ namespace PRILEREN
     /// <summary>
     /// Opens the link to the readers: as a TCP client (Connect), as a TCP server that readers
     /// connect to (Listen), or on a serial port (OpenPort). Each connection is one Reader in
-    /// Readers, named by its address (IP, or IP:port for a reader that connected in) or port name.
+    /// Readers, named by its address (IP, or IP:port for a reader that connected in) or port name;
+    /// Readers is locked while it changes.
     /// Frames run from STX to ETX; each one goes to its Reader (the answer SendData waits for)
     /// and is raised as OnReceviceData and OnReceviceText.
     /// </summary>
@@ -78,7 +79,8 @@ namespace PRILEREN
             }
             serialPort = port;
             Reader reader = new Reader(ComPortName, null, dataProtocol, port, CommunicationType.SerialPort);
-            readers.AddReader(reader);
+            lock (readers)
+                readers.AddReader(reader);
             new Thread(SerialReadLoop) { IsBackground = true, Name = "ReaderManager " + ComPortName }.Start(reader);
             OnConnected?.Invoke(reader);
             return true;

@@ -50,6 +50,10 @@ namespace Kiosk.Tests
                 Field<Control>(form, "txtCihazTimeOut").Text = "3000";
                 Field<Control>(form, "txtRoleTimeMs").Text = "300";
                 Field<CheckBox>(form, "chBipActive").Checked = false;
+                // The COM port list: the serial ports, and WMI where it answers (not here).
+                var ports = Field<ComboBox>(form, "txtComportNo");
+                form.GetType().GetMethod("ComportNames_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { ports, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                Assert.Equal(System.IO.Ports.SerialPort.GetPortNames().Length, ports.Items.Count);
                 var doorTime = (ReaderDeviceDoorTime)Field<BindingSource>(form, "kapiGecisSaatleriBinding").AddNew();
                 (doorTime.DayName, doorTime.StartTime, doorTime.EndTime) = ("Pazartesi", TimeSpan.FromHours(8), TimeSpan.FromHours(17));
                 Field<Button>(form, "btnKaydet").PerformClick();

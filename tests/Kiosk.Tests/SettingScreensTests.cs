@@ -63,12 +63,18 @@ namespace Kiosk.Tests
         }
 
         [Fact]
-        public void Login_fills_the_client_and_token_and_a_wrong_password_leaves_them_empty()
+        public void Login_fills_the_client_and_token_and_a_refusal_or_no_server_leaves_them_empty()
         {
             var refused = LogIn("0000");
             Assert.Equal("Kullanıcı adı veya şifre hatalı", Ui.Run(() => Field<Label>(refused, "lblMessage").Text));
             Assert.Equal(DialogResult.None, refused.DialogResult);
             Assert.True(string.IsNullOrEmpty(GlobalSetting.AppSettings.Client.Token));
+
+            GlobalSetting.EndPointUrl = "http://127.0.0.1:9/api/";
+            var unreachable = LogIn("1234");
+            Assert.NotEqual("", Ui.Run(() => Field<Label>(unreachable, "lblMessage").Text));
+            Assert.Equal(DialogResult.None, unreachable.DialogResult);
+            GlobalSetting.EndPointUrl = GlobalSetting.AppSettings.EndPointUrl;
 
             var accepted = LogIn("1234");
             Assert.Equal(DialogResult.OK, accepted.DialogResult);

@@ -13,12 +13,54 @@ namespace System.Net.Sockets
     }
 
     /// <summary>
+    /// What the managed sockets share: state, asynchronous disconnect, and disposal that
+    /// disconnects. Their read and accept threads own the incoming data, which arrives only
+    /// through the manager, so Receive is not offered.
+    /// </summary>
+    [Runtime.InteropServices.ComVisible(false)]
+    internal abstract class ManagedSocket : IWin32Socket
+    {
+        public override bool AutoConnection { get; set; }
+
+        public override Win32SocketState State
+        {
+            get { return CurrentState; }
+        }
+
+        public override bool DisconnectAsync(Win32SocketStateHandler StateHandler)
+        {
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                Disconnect();
+                StateHandler?.Invoke(this, State);
+            });
+            return true;
+        }
+
+        public override int Receive(byte[] buffer, int offset, int lenght)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override int ReceiveFrom(byte[] buffer, int offset, int lenght)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            Disconnect();
+        }
+    }
+
+    /// <summary>
     /// A TCP data connection on a managed socket, with a read thread. Incoming bytes are cut into
     /// frames by the manager's data protocol (raw chunks when it has none) and handed to
     /// SocketManager.HandleReceive; state changes go through SocketManager.HandleStateChange.
     /// </summary>
     [Runtime.InteropServices.ComVisible(false)]
-    internal class DataSocket : IWin32Socket
+    internal class DataSocket : ManagedSocket
     {
         private Socket socket;
         private readonly ArrayList received = new ArrayList();
@@ -28,13 +70,6 @@ namespace System.Net.Sockets
         internal DataSocket(SocketManager manager)
         {
             this.Connection = manager;
-        }
-
-        public override bool AutoConnection { get; set; }
-
-        public override Win32SocketState State
-        {
-            get { return CurrentState; }
         }
 
         public override bool Connect(string IpAddress, int Port)
@@ -150,16 +185,6 @@ namespace System.Net.Sockets
             return true;
         }
 
-        public override bool DisconnectAsync(Win32SocketStateHandler StateHandler)
-        {
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                Disconnect();
-                StateHandler?.Invoke(this, State);
-            });
-            return true;
-        }
-
         public override bool Listen(int port)
         {
             return false;
@@ -193,24 +218,5 @@ namespace System.Net.Sockets
             }
         }
 
-        /// <summary>
-        /// The read thread owns the incoming stream, so bytes are only delivered through
-        /// DataReceive.
-        /// </summary>
-        public override int Receive(byte[] buffer, int offset, int lenght)
-        {
-            throw new NotSupportedException();
-        }
-
-        public override int ReceiveFrom(byte[] buffer, int offset, int lenght)
-        {
-            throw new NotSupportedException();
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            Disconnect();
-        }
     }
 }

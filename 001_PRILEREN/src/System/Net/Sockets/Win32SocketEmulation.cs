@@ -14,7 +14,7 @@ namespace System.Net.Sockets
         /// A TCP listener with an accept thread; every accepted connection becomes a DataSocket of
         /// the same manager, kept in Clients until it closes.
         /// </summary>
-        internal class ListeningSocket : IWin32Socket
+        internal class ListeningSocket : ManagedSocket
         {
             private TcpListener listener;
             private int maxConnection;
@@ -23,13 +23,6 @@ namespace System.Net.Sockets
             internal ListeningSocket(SocketManager manager)
             {
                 this.Connection = manager;
-            }
-
-            public override bool AutoConnection { get; set; }
-
-            public override Win32SocketState State
-            {
-                get { return CurrentState; }
             }
 
             public override bool Listen(int port)
@@ -121,16 +114,6 @@ namespace System.Net.Sockets
                 return true;
             }
 
-            public override bool DisconnectAsync(Win32SocketStateHandler StateHandler)
-            {
-                ThreadPool.QueueUserWorkItem(_ =>
-                {
-                    Disconnect();
-                    StateHandler?.Invoke(this, State);
-                });
-                return true;
-            }
-
             /// <summary>
             /// Sends to every connected client; true when there was one and all took the bytes.
             /// </summary>
@@ -161,22 +144,6 @@ namespace System.Net.Sockets
 
             public override void ConnectAsync(IPEndPoint host, Win32SocketStateHandler StateHandler)
             {
-            }
-
-            public override int Receive(byte[] buffer, int offset, int lenght)
-            {
-                throw new NotSupportedException();
-            }
-
-            public override int ReceiveFrom(byte[] buffer, int offset, int lenght)
-            {
-                throw new NotSupportedException();
-            }
-
-            public override void Dispose()
-            {
-                base.Dispose();
-                Disconnect();
             }
         }
     }

@@ -31,13 +31,6 @@ namespace Kiosk.Tests
                 got += stream.Read(buffer, got, buffer.Length - got);
         }
 
-        private static bool WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++)
-                Thread.Sleep(20);
-            return condition();
-        }
-
         [Fact]
         public void Connect_sends_a_framed_command_and_returns_the_reply()
         {
@@ -54,7 +47,7 @@ namespace Kiosk.Tests
                 Assert.True(manager.Connect("127.0.0.1", port));
                 using var client = peer.AcceptTcpClient();
                 var stream = client.GetStream();
-                Assert.True(WaitFor(() => connected != null));
+                Assert.True(Ui.WaitFor(() => connected != null));
                 Assert.True(manager.IsReady);
                 var reader = manager.Readers["127.0.0.1"];
                 Assert.Same(reader, connected);
@@ -65,7 +58,7 @@ namespace Kiosk.Tests
                 var reply = Reply(150, "OK!");
                 stream.Write(reply, 0, reply.Length);
                 Assert.Equal("OK!", send.Result);
-                Assert.True(WaitFor(() => texts.Contains("OK!")));
+                Assert.True(Ui.WaitFor(() => texts.Contains("OK!")));
             }
             finally
             {
@@ -85,7 +78,7 @@ namespace Kiosk.Tests
                 Assert.True(manager.Connect("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port));
                 using var client = peer.AcceptTcpClient();
                 var stream = client.GetStream();
-                Assert.True(WaitFor(() => manager.Readers.Count == 1));
+                Assert.True(Ui.WaitFor(() => manager.Readers.Count == 1));
                 var reader = manager.Readers[0];
 
                 var other = Task.Run(() => reader.SendData(150, 10, "", out _, 2000));
@@ -124,10 +117,10 @@ namespace Kiosk.Tests
                 using var second = new TcpClient("127.0.0.1", port);
                 var name = ((IPEndPoint)first.Client.LocalEndPoint).ToString();
                 // The manager changes Readers under its lock, from the accept thread.
-                Assert.True(WaitFor(() => { lock (manager.Readers) return manager.Readers.Count == 2 && manager.Readers.Contains(name); }));
+                Assert.True(Ui.WaitFor(() => { lock (manager.Readers) return manager.Readers.Count == 2 && manager.Readers.Contains(name); }));
 
                 first.Close();
-                Assert.True(WaitFor(() => manager.Readers.Count == 1));
+                Assert.True(Ui.WaitFor(() => manager.Readers.Count == 1));
                 Assert.Equal(name, Assert.Single(disconnected).Name);
             }
             finally

@@ -16,13 +16,6 @@ namespace Kiosk.Tests
             CihazId = "02:AA:BB:CC:DD:EE",
         };
 
-        private static bool WaitFor(Func<bool> condition, int ms = 3000)
-        {
-            for (int i = 0; i < ms / 20 && !condition(); i++)
-                Thread.Sleep(20);
-            return condition();
-        }
-
         private static byte[] Read(NetworkStream stream, int count)
         {
             var buffer = new byte[count];
@@ -48,22 +41,22 @@ namespace Kiosk.Tests
                 service.Connect();
                 using var client = peer.AcceptTcpClient();
                 var stream = client.GetStream();
-                Assert.True(WaitFor(() => service.IsConnected));
+                Assert.True(Ui.WaitFor(() => service.IsConnected));
 
                 var chunk = new byte[16];
                 Encoding.ASCII.GetBytes("00A1B2C3").CopyTo(chunk, 0);
                 stream.Write(chunk, 0, chunk.Length);
-                Assert.True(WaitFor(() => cards.Count == 1));
+                Assert.True(Ui.WaitFor(() => cards.Count == 1));
                 var config = Encoding.ASCII.GetBytes("CFG|mac=02AABBCCDDEE|ip=127.0.0.1");
                 stream.Write(config, 0, config.Length);
                 Thread.Sleep(200);
                 stream.Write(chunk, 0, chunk.Length);
-                Assert.True(WaitFor(() => cards.Count == 2));
+                Assert.True(Ui.WaitFor(() => cards.Count == 2));
                 Assert.Equal(new[] { "00A1B2C3", "00A1B2C3" }, cards);
 
                 Assert.True(service.DoorOpenAndClose(500));
                 Assert.Equal(new byte[] { 0x42, 0xF4, 0x01 }, Read(stream, 3));
-                Assert.True(WaitFor(() => opened == 1 && closed == 1));
+                Assert.True(Ui.WaitFor(() => opened == 1 && closed == 1));
                 service.PlaySound(2);
                 Assert.Equal(new byte[] { 0x71, 2 }, Read(stream, 2));
                 service.reader.BipActive = false;
@@ -93,11 +86,11 @@ namespace Kiosk.Tests
             {
                 service.Connect();
                 peer.AcceptTcpClient().Close();
-                Assert.True(WaitFor(() => events.Contains("disconnected")));
+                Assert.True(Ui.WaitFor(() => events.Contains("disconnected")));
                 Assert.False(service.IsConnected);
                 Assert.False(service.OpenDoor());
                 using var again = peer.AcceptTcpClient();
-                Assert.True(WaitFor(() => events.Count == 4));
+                Assert.True(Ui.WaitFor(() => events.Count == 4));
                 Assert.Equal(new[] { "connected", "disconnected", "reconnect", "connected" }, events);
             }
             finally
@@ -122,7 +115,7 @@ namespace Kiosk.Tests
                     var bytes = Encoding.ASCII.GetBytes(text);
                     udp.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Loopback, 55550));
                 }
-                Assert.True(WaitFor(() => updates.Count > 0));
+                Assert.True(Ui.WaitFor(() => updates.Count > 0));
                 Assert.Equal(new[] { "127.0.0.2" }, updates);
                 Assert.Equal("127.0.0.2", service.reader.BaglantiIp);
             }

@@ -31,6 +31,9 @@ namespace Kiosk.Tests
 
         public static T Run<T>(Func<T> action) => (T)Thread.Invoke(action);
 
+        /// <summary>
+        /// Waits (up to ms) for something another thread does.
+        /// </summary>
         public static bool WaitFor(Func<bool> condition, int ms = 8000)
         {
             for (int i = 0; i < ms / 50 && !condition(); i++)

@@ -501,7 +501,8 @@ namespace KioskWinAppV2.Managers
                         var guidId = result.StudentMovement.GuidId;
 
                         //Seçilmiş Clientlara sırayla emit gönder
-                        foreach (var connectionId in GlobalSetting.connectionKiosk?.State == HubConnectionState.Connected ? result.ClientUserName : new List<string>())
+                        if (GlobalSetting.connectionKiosk?.State == HubConnectionState.Connected)
+                        foreach (var connectionId in result.ClientUserName)
                         {
                             var emitResult = await GlobalSetting.connectionKiosk.InvokeAsync<string>("AnonsBilgisiClientlaraGonder", Newtonsoft.Json.JsonConvert.SerializeObject(result.StudentMovement, settingJson), connectionId);
                         }

@@ -163,7 +163,8 @@ public partial class HomeKioskForm : Form
                 // Takes the first character of the first item's ClientUserName; it is null when
                 // the list is null or empty.
                 var clientname = localdataResponse.SuccessList?.FirstOrDefault()?.ClientUserName.First();
-                foreach (var item in AnyConnectionKioskId() ? localdataResponse.SuccessList ?? Array.Empty<SuccessList>() : Array.Empty<SuccessList>())
+                if (AnyConnectionKioskId())
+                foreach (var item in localdataResponse.SuccessList ?? Array.Empty<SuccessList>())
                 {
                     await HubConnectionExtensions.InvokeAsync(GlobalSetting.connectionKiosk, "AnonsBilgisiClientlaraGonder", JsonConvert.SerializeObject(item.StudentMovement), clientname, default(CancellationToken));
                 }

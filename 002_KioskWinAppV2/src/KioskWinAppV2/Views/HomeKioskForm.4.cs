@@ -87,7 +87,6 @@ namespace KioskWinAppV2.Views
                 {
                     OnUi(() => lblConnectionSignalRBilgi.Text = $"Sunucuya bağlanılıyor ({attempt}/{attempts})..");
                     await connectionServer.StartAsync();
-                    connectedRetyCount = attempt;
                     return;
                 }
                 catch (Exception ex) when (attempt < attempts)

@@ -57,9 +57,7 @@ namespace KioskWinAppV2.Views
         private readonly SemaphoreSlim _signalServerSemaphore = new SemaphoreSlim(1, 1);
         private DateTime appStartTime = DateTime.Now;
         CancellationTokenSource _messageCancellationTokenSource;
-        private static readonly HttpClient _imageDownloadClient = new(new HttpClientHandler()
-        {
-        })
+        private static readonly HttpClient _imageDownloadClient = new(new HttpClientHandler())
         { Timeout = TimeSpan.FromSeconds(15) };
         private DateTime lastSyncTime;
         private DateTime nextSyncTime;

@@ -7,15 +7,16 @@ writes the settings in the encoding GlobalSetting.Encode uses (Base64, '+' as '&
 padding).
 
 Usage: settings.py OUT [SERVER] [USER] [PASSWORD] [KEY=JSON ...]
-  SERVER defaults to http://127.0.0.1:5080, USER/PASSWORD to kiosk/1234; KEY=JSON pairs set
-  further settings, e.g. PasswordEntryActive=true.
+  SERVER defaults to http://127.0.0.1:5080, USER/PASSWORD to kiosk/1234; KEY=JSON pairs, anywhere
+  after OUT, set further settings, e.g. PasswordEntryActive=true.
 """
 import base64, json, sys, urllib.request
 
 out = sys.argv[1]
-server = sys.argv[2] if len(sys.argv) > 2 else "http://127.0.0.1:5080"
-user = sys.argv[3] if len(sys.argv) > 3 else "kiosk"
-password = sys.argv[4] if len(sys.argv) > 4 else "1234"
+positional = [a for a in sys.argv[2:] if "=" not in a]
+server = positional[0] if len(positional) > 0 else "http://127.0.0.1:5080"
+user = positional[1] if len(positional) > 1 else "kiosk"
+password = positional[2] if len(positional) > 2 else "1234"
 
 
 def call(path, body=None, token=None):
@@ -36,7 +37,7 @@ settings = {
     "SchoolCode": client["SchoolCode"],
     "Devices": call("client/%d/ReaderDevicesV2" % client["Id"], token=client["Token"]),
 }
-for pair in sys.argv[5:]:
+for pair in (a for a in sys.argv[2:] if "=" in a):
     key, value = pair.split("=", 1)
     settings[key] = json.loads(value)
 text = base64.b64encode(json.dumps(settings).encode()).decode().rstrip("=").replace("+", "&").replace("/", "!")

@@ -82,6 +82,16 @@ namespace Kiosk.Tests
 
         private string Text(string control) => OnUi(() => Get<Control>(control).Text);
 
+        /// <summary>
+        /// Types into a box of the window and presses Enter, through the box's own KeyDown handler.
+        /// </summary>
+        private void TypeAndEnter(string box, string text) => _form.Invoke(new Action(() =>
+        {
+            Get<TextBox>(box).Text = text;
+            typeof(HomeKioskForm).GetMethod(box + "_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(_form, new object[] { Get<TextBox>(box), new KeyEventArgs(Keys.Enter) });
+        }));
+
         private void SendCard(string number)
         {
             var chunk = new byte[16];
@@ -127,15 +137,20 @@ namespace Kiosk.Tests
         }
 
         [Fact]
+        public void A_card_through_the_local_database_shows_the_student_and_stores_the_movement()
+        {
+            GlobalSetting.AppSettings.EnabledDatabase = true;
+            KioskServerFixture.SyncPass(allData: true);
+            TypeAndEnter("txtKartOkutTest", "00A1B2C3");
+            Assert.True(Ui.WaitFor(() => Text("lblStudentName") == "Ali Veli - 3-A"));
+            var stored = Assert.Single(new Business.Repository.KioskRepositorySqlite().StudentMovementsNotSenkron().Result);
+            Assert.Equal(("Kart", "00A1B2C3"), (stored.ReadType, stored.CardNo));
+        }
+
+        [Fact]
         public void A_password_typed_on_the_kiosk_shows_the_student()
         {
-            _form.Invoke(new Action(() =>
-            {
-                var box = Get<TextBox>("txtPassword");
-                box.Text = "8765";
-                typeof(HomeKioskForm).GetMethod("txtPassword_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(_form, new object[] { box, new KeyEventArgs(Keys.Enter) });
-            }));
+            TypeAndEnter("txtPassword", "8765");
             Assert.True(Ui.WaitFor(() => Text("lblStudentName") == "Zeynep Kaya - 4-B"));
             Assert.Equal("", Text("txtPassword"));
         }

@@ -47,21 +47,6 @@ namespace Kiosk.Tests
             return login;
         }
 
-        /// <summary>
-        /// One pass of SyncForm as the data sync timer runs it (hidden), all data sets when asked.
-        /// </summary>
-        private static void SyncPass(bool allData)
-        {
-            var done = new ManualResetEventSlim();
-            Ui.Run(() =>
-            {
-                var sync = new SyncForm(false, allData, true);
-                sync.onProgresEnd += (s, e) => done.Set();
-                return sync;
-            });
-            Assert.True(done.Wait(30000));
-        }
-
         [Fact]
         public void Login_fills_the_client_and_token_and_a_refusal_or_no_server_leaves_them_empty()
         {
@@ -89,7 +74,7 @@ namespace Kiosk.Tests
         {
             LogIn("1234");
             GlobalSetting.AppSettings.EnabledDatabase = true;
-            SyncPass(allData: true);
+            KioskServerFixture.SyncPass(allData: true);
             var repository = new KioskRepositorySqlite();
             Assert.Equal(3, repository.GetClientList().Count());
             Assert.Equal("127.0.0.1", Assert.Single(GlobalSetting.AppSettings.Devices).BaglantiIp);
@@ -99,12 +84,12 @@ namespace Kiosk.Tests
             var added = repository.AddStudentAnnouncementV2(((AnnouncemetStudentData)found.Payload).StudentParentId, "Anons", true, "Kart", "00D4E5F6", "", "").Result;
             var movement = ((StudentAnnouncementDto)added.Payload).StudentMovement;
             Assert.Single(repository.StudentMovementsNotSenkron().Result);
-            SyncPass(allData: false);
+            KioskServerFixture.SyncPass(allData: false);
             Assert.Empty(repository.StudentMovementsNotSenkron().Result);
             Assert.Contains(movement.GuidId.ToString(), _server.Get("/operator/movements"));
 
             GlobalSetting.EndPointUrl = "http://127.0.0.1:9/api/";
-            SyncPass(allData: true);
+            KioskServerFixture.SyncPass(allData: true);
             Assert.Equal(3, repository.GetClientList().Count());
             Assert.Single(GlobalSetting.AppSettings.Devices);
         }

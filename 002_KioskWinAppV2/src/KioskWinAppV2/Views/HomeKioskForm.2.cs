@@ -56,7 +56,7 @@ namespace KioskWinAppV2.Views
                     imageBytes = System.IO.File.ReadAllBytes(cameraImagePath);
                 }
             }
-            var resultDbInsert = await clientManager.AnonsVeyaGecisBilgileriniVeritabaninaEkle(anonsBilgisi, cardNumberOrPassword, readType, photoFileName, imageBytes);
+            var resultDbInsert = await clientManager.AnonsVeyaGecisBilgileriniVeritabaninaEkle(anonsBilgisi, readType, cardNumberOrPassword, photoFileName, imageBytes);
 
 
             // Only student payloads are drawn here; other data types are still stored but leave

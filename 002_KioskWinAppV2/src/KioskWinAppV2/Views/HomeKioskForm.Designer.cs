@@ -280,9 +280,9 @@ namespace KioskWinAppV2.Views
             this.LblDisplayMessage.Size = new System.Drawing.Size(1280, 40);
             this.LblDisplayMessage.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
-            // panelFooter: classroom list, readers, password and test card entry
+            // panelFooter: classroom list, readers, password and test card entry; the list is added
+            // last, so that at any height it lies behind the footer's other controls
             // 
-            this.panelFooter.Controls.Add(this.listViewSinifListesi);
             this.panelFooter.Controls.Add(this.listViewBagliOkuyucuListesi);
             this.panelFooter.Controls.Add(this.label2);
             this.panelFooter.Controls.Add(this.lblNumHeight);
@@ -291,6 +291,7 @@ namespace KioskWinAppV2.Views
             this.panelFooter.Controls.Add(this.lblKartNoTest);
             this.panelFooter.Controls.Add(this.txtKartOkutTest);
             this.panelFooter.Controls.Add(this.txtLog);
+            this.panelFooter.Controls.Add(this.listViewSinifListesi);
             this.panelFooter.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panelFooter.Name = "panelFooter";
             this.panelFooter.Size = new System.Drawing.Size(1280, 170);

@@ -116,8 +116,29 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemLookUpEdit : RepositoryItemTextEdit
     {
+        private readonly ComboBox _owner;
+        public RepositoryItemLookUpEdit() { }
+        internal RepositoryItemLookUpEdit(ComboBox owner) { _owner = owner; }
         public LookUpColumnInfoCollection Columns { get; } = new LookUpColumnInfoCollection();
         public string NullText { get; set; } = "";
+        public string DisplayMember { get; set; }
+        public string ValueMember { get; set; }
+
+        /// <summary>
+        /// The rows the list offers, shown by DisplayMember; the edit value is their ValueMember.
+        /// Nothing is chosen until an edit value is set.
+        /// </summary>
+        public object DataSource
+        {
+            get => _owner.DataSource;
+            set
+            {
+                _owner.DisplayMember = DisplayMember;
+                _owner.ValueMember = ValueMember;
+                _owner.DataSource = value;
+                _owner.SelectedIndex = -1;
+            }
+        }
     }
 
     public class RepositoryItemTimeEdit : RepositoryItemTextEdit
@@ -186,12 +207,22 @@ namespace DevExpress.XtraEditors
     public class LookUpEdit : ComboBox
     {
         private object _editValue;
-        public RepositoryItemLookUpEdit Properties { get; } = new RepositoryItemLookUpEdit();
+        public LookUpEdit() { Properties = new RepositoryItemLookUpEdit(this); }
+        public RepositoryItemLookUpEdit Properties { get; }
 
         public object EditValue
         {
-            get => _editValue;
-            set { _editValue = value; Text = value?.ToString() ?? Properties.NullText; }
+            get => DataSource != null ? SelectedValue : _editValue;
+            set
+            {
+                _editValue = value;
+                if (DataSource == null)
+                    Text = value?.ToString() ?? Properties.NullText;
+                else if (value == null)
+                    SelectedIndex = -1;
+                else
+                    SelectedValue = value;
+            }
         }
     }
 

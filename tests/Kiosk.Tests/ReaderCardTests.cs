@@ -36,19 +36,27 @@ namespace Kiosk.Tests
             return form;
         });
 
+        /// <summary>
+        /// Fills a new reader's fields as a user would, with the name given.
+        /// </summary>
+        private static void Fill(ReaderCardForm form, string name)
+        {
+            Field<Control>(form, "txtCihazTanimi").Text = name;
+            Field<Control>(form, "txtBaglantiSekli").Text = "Network (TCP/IP)";
+            Field<Control>(form, "txtCihazIP").Text = "127.0.0.1";
+            Field<Control>(form, "txtIpPortNo").Text = "55556";
+            Field<Control>(form, "txtBoudRate").Text = "9600";
+            Field<Control>(form, "txtCihazTimeOut").Text = "3000";
+            Field<Control>(form, "txtRoleTimeMs").Text = "300";
+        }
+
         [Fact]
         public void A_reader_saved_in_the_editor_reaches_the_server_and_the_settings_with_a_door_time_that_can_be_deleted()
         {
             var form = Open(null);
             Ui.Run(() =>
             {
-                Field<Control>(form, "txtCihazTanimi").Text = "Yan Kapı";
-                Field<Control>(form, "txtBaglantiSekli").Text = "Network (TCP/IP)";
-                Field<Control>(form, "txtCihazIP").Text = "127.0.0.1";
-                Field<Control>(form, "txtIpPortNo").Text = "55556";
-                Field<Control>(form, "txtBoudRate").Text = "9600";
-                Field<Control>(form, "txtCihazTimeOut").Text = "3000";
-                Field<Control>(form, "txtRoleTimeMs").Text = "300";
+                Fill(form, "Yan Kapı");
                 Field<CheckBox>(form, "chBipActive").Checked = false;
                 // The COM port list: the serial ports, and WMI where it answers (not here).
                 var ports = Field<ComboBox>(form, "txtComportNo");
@@ -79,6 +87,34 @@ namespace Kiosk.Tests
             });
             Assert.True(Ui.WaitFor(() => new ClientApiService().GetReaderDeviceDoorTimes(saved.GuidId.Value).Result.Payload.ToString() == "[]"));
             Ui.Run(() => { edit.Close(); return 0; });
+        }
+
+        [Fact]
+        public void A_save_stopped_by_the_name_message_leaves_the_reader_new_so_the_next_save_adds_it_once()
+        {
+            var form = Open(null);
+            Ui.Run(() =>
+            {
+                Fill(form, "");
+                form.BeginInvoke(new Action(Field<Button>(form, "btnKaydet").PerformClick));
+                return 0;
+            });
+            Form message = null;
+            Assert.True(Ui.WaitFor(() => (message = Ui.Run(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Modal))) != null));
+            Ui.Run(() => { message.Close(); return 0; });
+            // The first save ends (and enables its button again) once the message is closed.
+            Assert.True(Ui.WaitFor(() => Ui.Run(() => Field<Button>(form, "btnKaydet").Enabled)));
+            Ui.Run(() =>
+            {
+                Field<Control>(form, "txtCihazTanimi").Text = "Arka Kapı";
+                form.BeginInvoke(new Action(Field<Button>(form, "btnKaydet").PerformClick));
+                return 0;
+            });
+            Assert.True(Ui.WaitFor(() => Ui.Run(() => form.IsDisposed)));
+
+            var onServer = JsonConvert.DeserializeObject<List<ReaderDevice>>(new ClientApiService().GetReaderDeviceList(1).Result.Payload.ToString()).Where(d => d.CihazTanimi == "Arka Kapı");
+            GlobalSetting.LoadSettings();
+            Assert.Equal(Assert.Single(onServer).GuidId, Assert.Single(GlobalSetting.AppSettings.Devices).GuidId);
         }
     }
 }

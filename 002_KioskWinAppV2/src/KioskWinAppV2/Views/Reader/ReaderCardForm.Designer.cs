@@ -309,7 +309,9 @@ namespace KioskWinAppV2.Views.Reader
             this.lkTetikCihazi.Properties.Columns.AddRange(new DevExpress.XtraEditors.Controls.LookUpColumnInfo[] {
             new DevExpress.XtraEditors.Controls.LookUpColumnInfo("CihazTanimi", "Cihaz"),
             new DevExpress.XtraEditors.Controls.LookUpColumnInfo("Id", "Id")});
+            this.lkTetikCihazi.Properties.DisplayMember = "CihazTanimi";
             this.lkTetikCihazi.Properties.NullText = "";
+            this.lkTetikCihazi.Properties.ValueMember = "Id";
             this.lkTetikCihazi.Size = new System.Drawing.Size(106, 20);
             this.lkTetikCihazi.TabIndex = 83;
             // 
@@ -352,6 +354,7 @@ namespace KioskWinAppV2.Views.Reader
             this.btnKapat.Size = new System.Drawing.Size(75, 37);
             this.btnKapat.TabIndex = 79;
             this.btnKapat.Text = "Kapat";
+            this.btnKapat.Click += new System.EventHandler(this.btnKapat_Click);
             // 
             // labelControl2
             // 

@@ -29,6 +29,7 @@ namespace KioskWinAppV2.Views.Reader
             InitializeComponent();
             KapiGecisSaatleri = new List<ReaderDeviceDoorTime>();
             gridControl1.DataSource = kapiGecisSaatleriBinding;
+            lkTetikCihazi.Properties.DataSource = GlobalSetting.AppSettings.Devices;
 
             if (guidId != null)
             {
@@ -98,8 +99,10 @@ namespace KioskWinAppV2.Views.Reader
         {
             if (gridViewSaat.GetRowCellValue(gridViewSaat.FocusedRowHandle, colId) != null)
             {
-                int id = Convert.ToInt32(gridViewSaat.GetRowCellValue(gridViewSaat.FocusedRowHandle, colId));
-                // A saved door time is deleted on the server; one not saved yet only leaves the list.
+                int row = gridViewSaat.FocusedRowHandle;
+                int id = Convert.ToInt32(gridViewSaat.GetRowCellValue(row, colId));
+                // A saved door time is deleted on the server first; either way only that row
+                // leaves the list, so rows added but not saved yet stay.
                 if (id > 0)
                 {
                     var response = await clientService.DeleteReaderDeviceDoorTime(id);
@@ -108,10 +111,8 @@ namespace KioskWinAppV2.Views.Reader
                         MessageBox.Show(response.Message);
                         return;
                     }
-                    await SaatleriListele(cihaz.GuidId);
                 }
-                else
-                    kapiGecisSaatleriBinding.RemoveAt(gridViewSaat.FocusedRowHandle);
+                kapiGecisSaatleriBinding.RemoveAt(row);
             }
         }
 
@@ -123,7 +124,9 @@ namespace KioskWinAppV2.Views.Reader
             btnKaydet.Enabled = false;
             try
             {
-                if (cihaz.Id == 0)
+                // A reader is new until the server has given it its GuidId, so a save that stopped
+                // early (the name message, a number that does not parse) leaves it new.
+                if (cihaz.GuidId == null)
                 {
                     // New local Id is the highest existing Id plus one, e.g. Ids 3 and 7 give 8.
                     // With no devices the base is 1, so the first device gets 2.
@@ -139,8 +142,8 @@ namespace KioskWinAppV2.Views.Reader
                 cihaz.CihazVersion = txtOkuyucuVersion.Text;
                 cihaz.BaglantiSekli = txtBaglantiSekli.Text;
                 cihaz.BaglantiPort = txtComportNo.Text.Trim();
-                // A non-numeric entry here, or in the other int.Parse calls, throws. The empty
-                // catch then ends the save without a message, and finally re-enables the button.
+                // A non-numeric entry here, or in the other int.Parse calls, throws. The catch shows
+                // the message, nothing is added or saved, and finally re-enables the button.
                 cihaz.Baudrate = int.Parse(txtBoudRate.Text.Trim());
                 cihaz.BaglantiIp = txtCihazIP.Text.Trim();
                 cihaz.BaglantiIpPort = int.Parse(txtIpPortNo.Text.Trim());
@@ -160,9 +163,7 @@ namespace KioskWinAppV2.Views.Reader
                 cihaz.BipActive = chBipActive.Checked;
                 cihaz.OpenDoorAsync = chOpenDoorAsync.Checked;
 
-                // Fields are already copied into cihaz (and a new Id assigned) before this check.
-                // Returning here leaves those in-memory changes but adds nothing to Devices and
-                // saves nothing.
+                // Returning here adds nothing to Devices and saves nothing.
                 if (string.IsNullOrEmpty(cihaz.CihazTanimi))
                 {
                     MessageBox.Show("Cihaz adı girilmelidir !");
@@ -175,8 +176,8 @@ namespace KioskWinAppV2.Views.Reader
 
                     GlobalSetting.AppSettings.Devices.Add(cihaz);
                     // The object is already in the local Devices list, so the Id changes here and
-                    // at line 148 also change that list entry. Id 0 is sent so the server assigns
-                    // the key, and line 148 stores the server's Id.
+                    // below also change that list entry. Id 0 is sent so the server assigns the
+                    // key, and the server's Id and GuidId are stored below.
                     cihaz.Id = 0;
 
                     var addReaderDevice = await clientService.AddReaderDevice(cihaz);
@@ -249,6 +250,11 @@ namespace KioskWinAppV2.Views.Reader
             }
         }
 
+        private void btnKapat_Click(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+
         private async void btnDelete_Click(object sender, EventArgs e)
         {
             DialogResult result = MessageBox.Show("Silme işlemi geri alınamaz, silinsin mi ? ", "Uyarı !", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
@@ -314,8 +320,9 @@ namespace KioskWinAppV2.Views.Reader
         {
             ComboBoxEdit comboBox = (ComboBoxEdit)sender;
             // Turns a friendly name into the port name. "USB Serial Device (COM3)" splits to
-            // "COM3)" and becomes "COM3". It takes the text after the first '(' only.
-            if (!comboBox.Text.StartsWith("COM") && comboBox.Text.Length > 4)
+            // "COM3)" and becomes "COM3". It takes the text after the first '(' only; a name
+            // without one ("/dev/ttyS0") is the port name as it is.
+            if (!comboBox.Text.StartsWith("COM") && comboBox.Text.Contains("("))
             {
                 comboBox.Text = comboBox.Text.Split('(')[1].Replace(")", "");
             }
@@ -324,7 +331,9 @@ namespace KioskWinAppV2.Views.Reader
         private void btnDeviceSearchForTcp_Click(object sender, EventArgs e)
         {
 
-            var searchDeviceFrm = new DeviceDiscoveryForm(txtCihazIP.Text.Trim(), int.TryParse(txtIpPortNo.Text.Trim(), out var port) ? port : (int?)null);
+            // The screen starts on its own port, the one the found device answers on (55555), not
+            // on the editor's.
+            var searchDeviceFrm = new DeviceDiscoveryForm(txtCihazIP.Text.Trim());
             if (searchDeviceFrm.ShowDialog() == DialogResult.OK && !string.IsNullOrEmpty(searchDeviceFrm.SelectedIp))
             {
                 // A device picked by the network search is set to TCP on its port (55555).

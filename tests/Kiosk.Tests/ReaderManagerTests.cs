@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using PRILEREN;
@@ -107,21 +108,33 @@ namespace Kiosk.Tests
             var port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             var manager = new ReaderManager();
-            var disconnected = new List<IReader>();
-            manager.OnDisconnected += r => disconnected.Add(r);
+            // Filled from the sockets' threads.
+            var disconnected = new ConcurrentQueue<IReader>();
+            var texts = new ConcurrentQueue<string>();
+            manager.OnDisconnected += disconnected.Enqueue;
+            manager.OnReceviceText += (r, id, text) => texts.Enqueue(text);
             try
             {
                 Assert.True(manager.Listen(port));
                 Assert.Equal(ConnectionType.Server, manager.ConnectionType);
-                var first = new TcpClient("127.0.0.1", port);
-                using var second = new TcpClient("127.0.0.1", port);
+                // Each reader sends a frame as soon as it is connected; none may be lost (a hundred, so
+                // that a frame handed on before its reader is added is lost in nearly every run).
+                var peers = new List<TcpClient>();
+                for (int i = 0; i < 100; i++)
+                {
+                    peers.Add(new TcpClient("127.0.0.1", port));
+                    peers[i].Client.Send(Reply((byte)(150 + i), "HELLO dev" + i));
+                }
+                var first = peers[0];
                 var name = ((IPEndPoint)first.Client.LocalEndPoint).ToString();
                 // The manager changes Readers under its lock, from the accept thread.
-                Assert.True(Ui.WaitFor(() => { lock (manager.Readers) return manager.Readers.Count == 2 && manager.Readers.Contains(name); }));
+                Assert.True(Ui.WaitFor(() => { lock (manager.Readers) return manager.Readers.Count == 100 && manager.Readers.Contains(name); }));
+                Assert.True(Ui.WaitFor(() => texts.Count == 100));
 
                 first.Close();
-                Assert.True(Ui.WaitFor(() => manager.Readers.Count == 1));
+                Assert.True(Ui.WaitFor(() => manager.Readers.Count == 99 && disconnected.Count == 1));
                 Assert.Equal(name, Assert.Single(disconnected).Name);
+                peers.ForEach(p => p.Close());
             }
             finally
             {

@@ -116,8 +116,8 @@ namespace System.Net.Sockets
         }
 
         /// <summary>
-        /// Takes over a connected socket (from Connect, or accepted by a ListeningSocket) and starts
-        /// its read thread.
+        /// Takes over a connected socket (from Connect, or accepted by a ListeningSocket), reports it
+        /// Connected, then starts its read thread.
         /// </summary>
         internal void Start(Socket connected)
         {
@@ -128,9 +128,10 @@ namespace System.Net.Sockets
             LocalEndPoint = socket.LocalEndPoint;
             received.Clear();
             closed = 0;
-            new Thread(ReadLoop) { IsBackground = true, Name = "DataSocket " + RemoteEndPoint }.Start(socket);
             bool flag = true;
+            // Connected first, so the manager knows the socket before its first frame is handed on.
             Connection.HandleStateChange(this, Win32SocketState.Connected, ref flag);
+            new Thread(ReadLoop) { IsBackground = true, Name = "DataSocket " + RemoteEndPoint }.Start(socket);
         }
 
         private void ReadLoop(object state)

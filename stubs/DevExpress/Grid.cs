@@ -183,6 +183,16 @@ namespace DevExpress.XtraGrid
             Controls.Add(Table);
             Controls.Add(EmbeddedNavigator.Bar);
             Table.DataError += (s, e) => e.ThrowException = false;
+            // When a row leaves the list while its cell is edited, the grid ends that edit on the row
+            // now at its index; the edit is dropped instead, so its text goes with the removed row.
+            Table.CellValidating += (s, e) =>
+            {
+                if (Table.DataSource is BindingSource binding && Table.Rows.Count > binding.Count)
+                {
+                    e.Cancel = true;
+                    Table.CancelEdit();
+                }
+            };
         }
 
         public GridEmbeddedNavigator EmbeddedNavigator { get; } = new GridEmbeddedNavigator();

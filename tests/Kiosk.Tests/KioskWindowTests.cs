@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Text;
 using Business.Models;
 using KioskWinAppV2.Core;
+using KioskWinAppV2.Managers;
 using KioskWinAppV2.Models;
 using KioskWinAppV2.Services;
 using KioskWinAppV2.Services.DeviceService;
@@ -140,6 +141,8 @@ namespace Kiosk.Tests
         public void A_card_through_the_local_database_shows_the_student_and_stores_the_movement()
         {
             GlobalSetting.AppSettings.EnabledDatabase = true;
+            // As the login does: the window may already have opened the file empty for its class list.
+            Assert.True(new ClientManager().CreateDatabase());
             KioskServerFixture.SyncPass(allData: true);
             TypeAndEnter("txtKartOkutTest", "00A1B2C3");
             Assert.True(Ui.WaitFor(() => Text("lblStudentName") == "Ali Veli - 3-A"));

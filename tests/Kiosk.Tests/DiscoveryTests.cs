@@ -74,7 +74,7 @@ namespace Kiosk.Tests
         {
             using var reader = new ReaderSimulatorProcess();
             Assert.Equal("ok", RfidNetworkConfigurator.SetStaticViaUdpAsync("02:AA:BB:CC:DD:EE", "127.0.0.1", "255.0.0.0", "127.0.0.1", "127.0.0.1", "", "KA|PI", "", "", 4000).Result);
-            Assert.True(reader.Printed("SOLVEREN_SET|mac=02AABBCCDDEE|dhcp=0|ip=127.0.0.1|sn=255.0.0.0|gw=127.0.0.1|dns=127.0.0.1|dns2=0.0.0.0|name=KA_PI|id=0 ->"));
+            Assert.True(Ui.WaitFor(() => reader.Printed("SOLVEREN_SET|mac=02AABBCCDDEE|dhcp=0|ip=127.0.0.1|sn=255.0.0.0|gw=127.0.0.1|dns=127.0.0.1|dns2=0.0.0.0|name=KA_PI|id=0 ->")));
             Assert.Equal("ok", RfidNetworkConfigurator.SetDhcpViaUdpAsync("02AABBCCDDEE", "KAPI", "3", "", 4000).Result);
             Assert.Equal("ok", RfidNetworkConfigurator.ResetViaUdpAsync("02AABBCCDDEE", "", 4000).Result);
             Assert.Equal("TIMEOUT", RfidNetworkConfigurator.ResetViaUdpAsync("112233445566", "", 500).Result);

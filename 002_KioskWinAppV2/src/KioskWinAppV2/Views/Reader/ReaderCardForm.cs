@@ -97,9 +97,9 @@ namespace KioskWinAppV2.Views.Reader
 
         private async void silToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (gridViewSaat.GetRowCellValue(gridViewSaat.FocusedRowHandle, colId) != null)
+            int row = gridViewSaat.FocusedRowHandle;
+            if (gridViewSaat.GetRowCellValue(row, colId) != null)
             {
-                int row = gridViewSaat.FocusedRowHandle;
                 int id = Convert.ToInt32(gridViewSaat.GetRowCellValue(row, colId));
                 // A saved door time is deleted on the server first; either way only that row
                 // leaves the list, so rows added but not saved yet stay.

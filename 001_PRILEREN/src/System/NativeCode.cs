@@ -47,7 +47,7 @@ namespace System
         /// sockaddr struct below.
         /// </summary>
         public const short hostent_size = 16;
-        public const int INADDR_NONE = 65535;
+        public const int INADDR_NONE = -1;
         public const short INVALID_SOCKET = -1;
         public const short IPPROTO_TCP = 6;
         public const short IPPROTO_UDP = 17;
@@ -110,10 +110,10 @@ namespace System
         internal static extern int CreateThread(byte[] lpThreadAttributes, uint dwStackSize, ThreadRoutine lpStartAddress, Win32ThreadStart lpParameter, uint dwCreationFlags, out int lpThreadId);
 
         [DllImport("Kernel32", EntryPoint = "ExitThread")]
-        public static extern void ExitThread(ref int dwExitCode);
+        public static extern void ExitThread(int dwExitCode);
 
         [DllImport("Ws2_32.dll", EntryPoint = "select")]
-        public static extern int select(int[] readfds, int[] writefds, int[] exceptfds, int[] timeval, ref int rc);
+        public static extern int select(int nfds, int[] readfds, int[] writefds, int[] exceptfds, int[] timeval);
 
         /// <summary>
         /// Takes the previous window procedure as an int, the value SetWindowLong returns.
@@ -177,7 +177,7 @@ namespace System
         /// call.
         /// </summary>
         [DllImport("Ws2_32.dll", EntryPoint = "recvfrom", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-        public static extern unsafe int recvfrom(int s, byte* buf, int len, int flags, byte[] from, int fromlen);
+        public static extern unsafe int recvfrom(int s, byte* buf, int len, int flags, byte[] from, ref int fromlen);
 
         [DllImport("Ws2_32.dll", EntryPoint = "recv", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
         public static extern unsafe int recv(int s, byte* buf, int buflen, int flags);
@@ -192,11 +192,11 @@ namespace System
         public static extern int Send(int s, byte[] buf, int buflen, int flags);
 
         /// <summary>
-        /// The ref int and ref Linger overloads below pass the address of a value; the caller
-        /// supplies its byte size.
+        /// The byte array overload passes the address of its bytes; the ref int and ref Linger
+        /// overloads below pass the address of a value. The caller supplies the byte size.
         /// </summary>
         [DllImport("Ws2_32.dll", EntryPoint = "setsockopt", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-        public static extern int setsockopt(int s, int Level, int optname, ref byte[] optvalue, int optlen);
+        public static extern int setsockopt(int s, int Level, int optname, byte[] optvalue, int optlen);
 
         [DllImport("Ws2_32.dll", EntryPoint = "setsockopt", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
         public static extern int setsockopt(int s, int Level, int optname, ref int optvalue, int optlen);
@@ -242,11 +242,10 @@ namespace System
         public static extern int WSAEnumNetworkEvents(int s, int hEventObject, byte[] lpNetworkEvents);
 
         /// <summary>
-        /// The struct is passed by value, so the native side gets a copy of the fields, not their
-        /// address.
+        /// The struct is passed by reference, so the native side gets the address of the fields.
         /// </summary>
         [DllImport("Ws2_32.dll", EntryPoint = "WSAGetOverlappedResult", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-        public static extern bool WSAGetOverlappedResult(int s, NativeOverlapped AcceptOverlapped, ref int BytesTransferred, bool wait, out int lpdwFlags);
+        public static extern bool WSAGetOverlappedResult(int s, ref NativeOverlapped AcceptOverlapped, ref int BytesTransferred, bool wait, out int lpdwFlags);
 
         [DllImport("Ws2_32.dll", EntryPoint = "WSAEventSelect", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
         public static extern int WSAEventSelect(int s, int hEventObject, int lNetworkEvents);
@@ -364,11 +363,11 @@ namespace System
         [ComVisible(false)]
         public struct NativeOverlapped
         {
-            public IntPtr EventHandle;
-            public IntPtr InternalHigh;
             public IntPtr InternalLow;
-            public int OffsetHigh;
+            public IntPtr InternalHigh;
             public int OffsetLow;
+            public int OffsetHigh;
+            public IntPtr EventHandle;
         }
 
         [ComVisible(false)]

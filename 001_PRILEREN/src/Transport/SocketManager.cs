@@ -376,14 +376,14 @@ namespace Transport
             // it first so its own disconnect goes through.
             if (this.mDontDispose) { return false; }
             if (this.ActiveSocket == null) { return false; }
-            if (this.ActiveSocket.Disconnect())
-            {
-                // Clearing the active socket lets the next Connect or Listen pick either role.
-                this.ActiveSocket = null;
+            // Clearing the active socket first lets the next Connect or Listen pick either role,
+            // and keeps the state change this raises from starting a reconnect or relisten.
+            IWin32Socket socket = this.ActiveSocket;
+            this.ActiveSocket = null;
+            if (socket.Disconnect())
                 return true;
-            }
-            else
-                return false;
+            this.ActiveSocket = socket;
+            return false;
         }
 
         /// <summary>

@@ -31,8 +31,8 @@ namespace System.Threading
 
             this.m_handle = NativeCode.CreateThread(null, 0, this.m_delegate, this.m_threadproc, 0, out this.m_threadid);
 
-            // Always reports true; the result of CreateThread is not checked.
-            return true;
+            // CreateThread returns 0 when the thread could not be created.
+            return this.m_handle != 0;
         }
 
         private void ThreadProc(Win32ThreadStart tp)

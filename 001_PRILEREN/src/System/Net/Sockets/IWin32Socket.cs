@@ -91,11 +91,9 @@ namespace System.Net.Sockets
 
         internal virtual void InvokeDataReceive(IWin32Socket socket, byte[] data)
         {
-            // With no subscribers, received data is dropped without any notice.
-            if (_dataReceive != null)
-            {
-                _dataReceive(socket, data);
-            }
+            // With no subscribers, received data is dropped without any notice. The field is read
+            // once, so a handler leaving on another thread cannot empty it between check and call.
+            _dataReceive?.Invoke(socket, data);
         }
         /// <summary>
         /// Gets socket dispose status.
@@ -308,11 +306,11 @@ namespace System.Net.Sockets
 
         void SendAsyncEx(IWin32Socket sock, Win32SocketSendHandler callback, byte[] data)
         {
-            Send(data);
+            bool sent = Send(data);
             // Callback is optional; when it is null the send simply happens with no notification.
             if (callback != null)
             {
-                callback(this, true);
+                callback(this, sent);
             }
         }
 
@@ -326,7 +324,7 @@ namespace System.Net.Sockets
         public bool SetSocketOptions(SocketOptionLevel optionLevel, SocketOptionName optionName, byte[] optionValue)
         {
             // A null array is passed with length 0.
-            return (NativeCode.setsockopt(Handle, (int)optionLevel, (int)optionName, ref optionValue, optionValue != null ? optionValue.Length : 0) == 0);
+            return (NativeCode.setsockopt(Handle, (int)optionLevel, (int)optionName, optionValue, optionValue != null ? optionValue.Length : 0) == 0);
         }
 
         /// <summary>

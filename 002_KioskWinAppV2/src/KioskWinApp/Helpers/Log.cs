@@ -10,11 +10,11 @@ namespace KioskWinApp.Helpers
     public static class Log
     {
         /// <summary>
-        /// The date folder is fixed when the class first loads, so a kiosk running past midnight
-        /// keeps writing into the previous day's folder. ToShortDateString follows the current
-        /// culture; a format containing slashes creates nested folders.
+        /// The date folder is worked out on every use, so a kiosk running past midnight writes
+        /// into the new day's folder. ToShortDateString follows the current culture; a format
+        /// containing slashes creates nested folders.
         /// </summary>
-        public static string logYolu = AppVariable.AppPath + "\\Logs\\Kiosk\\" + DateTime.Now.ToShortDateString() + "\\";
+        public static string logYolu => AppVariable.AppPath + "\\Logs\\Kiosk\\" + DateTime.Now.ToShortDateString() + "\\";
 
         private static readonly object logLock = new object();
 

@@ -152,7 +152,7 @@ namespace KioskWinApp.Views
                 Log.CalismaLogu("headerClientModelString-" + headerClientModelString, "InitSocket", uuId);
                 // The client model is passed as JSON in the query string as well as by token, so
                 // the server can identify this kiosk on connect.
-                string _url = GlobalSettings.SocketUrl + "/prosocket" + "?client=" + headerClientModelString;
+                string _url = GlobalSettings.SocketUrl + "/prosocket" + "?client=" + Uri.EscapeDataString(headerClientModelString);
                 Log.CalismaLogu("_url-" + _url, "InitSocket", uuId);
                 connection = new HubConnectionBuilder()
                     .WithUrl(_url, options =>
@@ -241,7 +241,7 @@ namespace KioskWinApp.Views
                             // longest display name sets the auto column width.
                             string longestWord = clients.OrderByDescending(t => t.DisplayName.Length).First().DisplayName;
 
-                            var bitmap = new Bitmap(1, 1);
+                            using var bitmap = new Bitmap(1, 1);
                             using (Graphics graphics = Graphics.FromImage(bitmap))
                             {
                                 SizeF size = graphics.MeasureString(longestWord, imageListBoxControl1.Font);
@@ -330,19 +330,21 @@ namespace KioskWinApp.Views
 
                         string longestWord = clients.OrderByDescending(t => t.DisplayName.Length).First().DisplayName;
 
-                        var bitmap = new Bitmap(1, 1);
+                        using var bitmap = new Bitmap(1, 1);
                         using (Graphics graphics = Graphics.FromImage(bitmap))
                         {
                             SizeF size = graphics.MeasureString(longestWord, imageListBoxControl1.Font);
 
-                            imageListBoxControl1.ColumnWidth = (int)(size.Width + 40);
+                            // The handler runs on the hub's thread, so the list's size is set on
+                            // the UI thread.
+                            imageListBoxControl1.Invoke(new Action(() => imageListBoxControl1.ColumnWidth = (int)(size.Width + 40)));
 
                             int totalCount = clients.Where(t => t.ClientType == "Sınıf").Count();
                             int height = imageListBoxControl1.ColumnWidth * totalCount / imageListBoxControl1.Width;
-                            // With no classroom clients, totalCount is 0 and this division throws.
-                            if (height == 0) height = imageListBoxControl1.Width / (imageListBoxControl1.ColumnWidth * totalCount);
+                            // With no classroom clients, totalCount is 0 and the estimate stays 0.
+                            if (height == 0 && totalCount > 0) height = imageListBoxControl1.Width / (imageListBoxControl1.ColumnWidth * totalCount);
 
-                            imageListBoxControl1.Height = 40 * (height + 1);
+                            imageListBoxControl1.Invoke(new Action(() => imageListBoxControl1.Height = 40 * (height + 1)));
                         }
                     }
                 });
@@ -415,6 +417,9 @@ namespace KioskWinApp.Views
             try
             {
                 GlobalSettings.ErrorLine = "ConnectSignalrServer";
+                // A connection that is gone (its rebuild failed) is built again first.
+                if (connection == null)
+                    InitSignalR();
                 Log.CalismaLogu("Bağlantı kurulma deneniyor  state :" + connection.State.ToString(), "ConnectSignalrServer", uuId);
                 if (string.IsNullOrWhiteSpace(connection.ConnectionId))
                 {
@@ -482,14 +487,13 @@ namespace KioskWinApp.Views
 
                 }
 
-                // Non-short-circuit '&': a null connection still dereferences ConnectionId and
-                // lands in the catch.
-                if ((connection != null) & String.IsNullOrWhiteSpace(connection.ConnectionId))
+                // No connection at all, or one without a ConnectionId, is connected again.
+                if ((connection == null) || String.IsNullOrWhiteSpace(connection.ConnectionId))
                 {
 
                     picConnectionStatus.Image = imageCollection32.Images[1];
 
-                    Log.CalismaLogu("Bağlantı Id 'si yok : " + connection.ConnectionId, "tmrReConnectServer", uuId);
+                    Log.CalismaLogu("Bağlantı Id 'si yok : " + connection?.ConnectionId, "tmrReConnectServer", uuId);
                     await ConnectSignalrServer();
                     Log.CalismaLogu("Sunucuya tekrar bağlandı", "tmrReConnectServer", uuId);
 
@@ -524,7 +528,7 @@ namespace KioskWinApp.Views
             tmrCheckServerConnectionState.Stop();
             try
             {
-                if ((connection != null) & (!String.IsNullOrWhiteSpace(connection.ConnectionId)))
+                if ((connection != null) && (!String.IsNullOrWhiteSpace(connection.ConnectionId)))
                 {
                     Log.CalismaLogu("connection Id: " + connection.ConnectionId, "tmrCheckServerConnectionState", uuId);
                     string connId = connection.ConnectionId;
@@ -562,16 +566,15 @@ namespace KioskWinApp.Views
                 }
                 else
                 {
-                    // Reading ConnectionId here throws when connection is null, so the restart
-                    // check is skipped and the catch logs instead.
-                    Log.CalismaLogu("connection Id: Yok : " + connection.ConnectionId, "tmrCheckServerConnectionState", "");
+                    // A null connection reaches the restart check too.
+                    Log.CalismaLogu("connection Id: Yok : " + connection?.ConnectionId, "tmrCheckServerConnectionState", "");
                     if ((DateTime.Now - startTime).TotalSeconds > 120)
                         StartKioskModule("Connection Id Yok");
                 }
             }
             catch (Exception ex)
             {
-                Log.CalismaLogu("Sunucu ile haberleşme hatası: " + connection.ConnectionId + " -- " + JsonConvert.SerializeObject(ex), "tmrCheckServerConnectionState", uuId);
+                Log.CalismaLogu("Sunucu ile haberleşme hatası: " + connection?.ConnectionId + " -- " + JsonConvert.SerializeObject(ex), "tmrCheckServerConnectionState", uuId);
             }
             finally
             {

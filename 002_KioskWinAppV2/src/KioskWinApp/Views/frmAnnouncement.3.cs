@@ -177,10 +177,9 @@ namespace KioskWinApp.Views
                                             // Ekrana uyarı mesajı gönder
                                             TextEditWrite(device.Device.CihazTanimi + " cihaz networke bağlı değil ..");
 
-                                            // This return leaves the whole tick, so the devices
-                                            // after this one are not checked until the next tick.
-                                            // The finally block still restarts the timer.
-                                            return;
+                                            // The devices after this one are still checked; the
+                                            // finally block still restarts the timer.
+                                            continue;
 
 
                                         }
@@ -240,6 +239,11 @@ namespace KioskWinApp.Views
                                 }
                                 catch (Exception ex)
                                 {
+                                    // A failed lookup, update or connect leaves the device shown as
+                                    // not connected, and says why.
+                                    device.IsConnected = false;
+                                    KapiListesineEkle(device.Device.CihazTanimi, (int)KapiOnlineEnum.BaglantiYok);
+                                    TextEditWrite(device.Device.CihazTanimi + " " + ex.Message + Environment.NewLine);
                                 }
                             }
                         }
@@ -296,10 +300,10 @@ namespace KioskWinApp.Views
                                             // Ekrana uyarı mesajı gönder
                                             TextEditWrite(device.Device.CihazTanimi + " cihaz networke bağlı değil ..");
 
-                                            // As in the other branch, this return skips the
-                                            // remaining devices for this tick, and the finally
-                                            // block still restarts the timer.
-                                            return;
+                                            // As in the other branch, the remaining devices are
+                                            // still checked, and the finally block still restarts
+                                            // the timer.
+                                            continue;
 
                                         }
 
@@ -315,9 +319,8 @@ namespace KioskWinApp.Views
                                             TextEditWrite(string.Format("{0} bağlantısı IsConnected false - {1}", device.Device.CihazTanimi, baglantiDenemeSayisi++));
 
                                             // A fresh TcpClient is created for every attempt. If
-                                            // the connect fails, the catch below sets the client
-                                            // and stream back to null. After that, this branch's
-                                            // non-null check skips the device on later ticks.
+                                            // the connect fails, the catch below closes it and sets
+                                            // the stream back to null; the next tick tries again.
                                             device.tcpClient = new TcpClient();
                                             try
                                             {
@@ -341,7 +344,7 @@ namespace KioskWinApp.Views
                                             }
                                             catch (Exception exce)
                                             {
-                                                device.tcpClient = null;
+                                                device.tcpClient.Close();
                                                 device.stream = null;
                                                 TextEditWrite(string.Format("{0} bağlantısı sağlıklı değil - {1} {2}", device.Device.CihazTanimi, baglantiDenemeSayisi++, JsonConvert.SerializeObject(exce)));
                                                 KapiListesineEkle(device.Device.CihazTanimi, (int)KapiOnlineEnum.BaglantiYok);
@@ -361,6 +364,9 @@ namespace KioskWinApp.Views
                                 }
                                 catch (Exception ex)
                                 {
+                                    device.IsConnected = false;
+                                    KapiListesineEkle(device.Device.CihazTanimi, (int)KapiOnlineEnum.BaglantiYok);
+                                    TextEditWrite(device.Device.CihazTanimi + " " + ex.Message + Environment.NewLine);
                                 }
                             }
                         }
@@ -406,18 +412,18 @@ namespace KioskWinApp.Views
                                 try
                                 {
 
-                                    // Model "88_V2" calls Open without checking IsOpen. If the
-                                    // port is already open, SerialPort throws
-                                    // InvalidOperationException, which is caught below. The catch
-                                    // then shows the error message and increases
-                                    // ReconnectRetryCount.
-                                    device.serialPort.Open();
-                                    device.IsConnected = true;
-                                    Thread t1 = new Thread((o) => { OkuyucuSorguluComport(o); });
-                                    t1.Start(device);
-                                    device.ReconnectRetryCount = 0;
-                                    TextEditWrite(device.Device.CihazTanimi + " Bağlandı ");
-                                    DisplayErrorMessage("");
+                                    // As for model "88", a port that is already open is left
+                                    // alone and gets no second reader thread.
+                                    if (!device.serialPort.IsOpen)
+                                    {
+                                        device.serialPort.Open();
+                                        device.IsConnected = true;
+                                        Thread t1 = new Thread((o) => { OkuyucuSorguluComport(o); });
+                                        t1.Start(device);
+                                        device.ReconnectRetryCount = 0;
+                                        TextEditWrite(device.Device.CihazTanimi + " Bağlandı ");
+                                        DisplayErrorMessage("");
+                                    }
 
                                 }
                                 catch (Exception ex)
@@ -591,7 +597,8 @@ namespace KioskWinApp.Views
                 string iconPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "kioskico.ico");
                 // The icon resource is written to disk because a shortcut can only refer to an
                 // icon by file path. The file is overwritten each time a shortcut is created.
-                ıcon.Save(new FileStream(iconPath, FileMode.Create));
+                using (var iconFile = new FileStream(iconPath, FileMode.Create))
+                    ıcon.Save(iconFile);
                 shortcut.IconLocation = iconPath;
                 shortcut.Save();
 

@@ -290,14 +290,16 @@ namespace KioskWinApp.Views
                                 {
                                     TextEditWrite(device.Device.CihazTanimi + "Kart okuyucu bağlantısı açılamadı !");
                                     Log.CalismaLogu("acs_ekran baglantiAcik - No", "ConnectDevice", uuId);
+                                    device.IsConnected = false;
                                 }
 
-                                // IsConnected is set and the polling thread starts even when
-                                // OpenPort failed, so the status list and this flag can disagree.
-                                device.IsConnected = true;
-
-                                Thread ResponseEventThread = new Thread(new ParameterizedThreadStart((o) => { OkuyucuSorguluComport(o); }));
-                                ResponseEventThread.Start(device);
+                                // The polling thread starts only when OpenPort succeeded, which set
+                                // IsConnected above.
+                                if (device.IsConnected)
+                                {
+                                    Thread ResponseEventThread = new Thread(new ParameterizedThreadStart((o) => { OkuyucuSorguluComport(o); }));
+                                    ResponseEventThread.Start(device);
+                                }
                             }
                             catch (Exception ex)
                             {
@@ -579,10 +581,9 @@ namespace KioskWinApp.Views
                             {
 
 
-                                // wai is cleared and then set again on every pass, so this inner
-                                // loop never exits normally. It is left only by an exception, and
-                                // the outer reconnect and ping checks are not reached while it
-                                // runs.
+                                // The inner loop waits again only while replies keep coming; a
+                                // quiet pass returns to the outer loop, its checks and the next
+                                // poll.
                                 while (wai)
                                 { wai = false;
                                     Thread.Sleep(50);
@@ -590,15 +591,13 @@ namespace KioskWinApp.Views
                                     while (device != null && device.tcpClient != null && device.stream != null && device.stream.DataAvailable)
                                     {
                                         byte[] myReadBuffer = new byte[16];
-                                        device.stream.Read(myReadBuffer, 0, 16);
+                                        int count = device.stream.Read(myReadBuffer, 0, 16);
 
                                         Char[] charReceived = new Char[16];
-                                        // Only the first 8 of the 16 bytes read are decoded, so
-                                        // characters beyond the eighth in each chunk are dropped
-                                        // before they reach the builder.
-                                        new ASCIIEncoding().GetDecoder().GetChars(myReadBuffer, 0, 8, charReceived, 0);
+                                        // Every byte the read returned is decoded.
+                                        new ASCIIEncoding().GetDecoder().GetChars(myReadBuffer, 0, count, charReceived, 0);
 
-                                        builder.Append(charReceived);
+                                        builder.Append(charReceived, 0, count);
 
                                         dataPacketRecived = true;
                                     }
@@ -620,8 +619,8 @@ namespace KioskWinApp.Views
                                         }
                                         builder.Clear();
                                     }
+                                    wai = dataPacketRecived;
                                     dataPacketRecived = false;
-                                    wai = true;
                                 }
                             }
                             catch(Exception ex)
@@ -654,10 +653,10 @@ namespace KioskWinApp.Views
             catch (Exception exe)
             {
                 Log.HataLoguYaz(JsonConvert.SerializeObject(exe), "TCP_ResponseEvent device.Read Exception YotekTCPHex", "");
-                // Restarting here re-enters the same loop after a failure, so the read thread
-                // keeps serving the device instead of ending. Each restart adds a stack frame, so
-                // a device that keeps throwing will nest calls without limit.
-                TCP_ResponseEvent(sender); //exception olsada read thread sonlanmıyordu bu değişiklikten sonra soluklandık :)
+                // Restarting here re-enters the same loop after a failure, so reading keeps
+                // serving the device instead of ending. The restart runs on a new thread, so a
+                // device that keeps throwing does not nest calls.
+                new Thread(TCP_ResponseEvent).Start(sender); //exception olsada read thread sonlanmıyordu bu değişiklikten sonra soluklandık :)
             }
         }
 
@@ -726,7 +725,7 @@ namespace KioskWinApp.Views
                     Log.HataLoguYaz(JsonConvert.SerializeObject(ex), "TCP_ResponseEventQuery while Ex", "");
                 }
             }
-            else if (DateTime.Now > lastPingTime.AddSeconds(5))
+            else
             {
                 Ping p = new Ping();
                 PingReply reply = p.Send(device.Device.BaglantiIp);

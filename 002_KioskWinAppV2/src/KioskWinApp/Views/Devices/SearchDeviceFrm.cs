@@ -44,9 +44,9 @@ namespace KioskWinApp.Views.Devices
                     AddMessage("-----item end------" + Environment.NewLine);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                AddMessage(ex.Message);
             }
             finally
             {
@@ -61,9 +61,8 @@ namespace KioskWinApp.Views.Devices
             if (this.richTextBox1.InvokeRequired)
             {
 
-                // Invoke re-enters this method on the UI thread, so the message gets a newline
-                // added both here and there.
-                richTextBox1.Invoke(new Action<string>(AddMessage), message + Environment.NewLine);
+                // Invoke re-enters this method on the UI thread, which adds the newline.
+                richTextBox1.Invoke(new Action<string>(AddMessage), message);
             }
             else
             {
@@ -96,13 +95,24 @@ namespace KioskWinApp.Views.Devices
             }
             Int32 port = 55555;
             client = new TcpClient();
-            client.Connect(this.txtIpAddress.Text.Trim(), port);
+            try
+            {
+                client.Connect(this.txtIpAddress.Text.Trim(), port);
+            }
+            catch (SocketException ex)
+            {
+                // An address that does not answer leaves the form as it was, not connected.
+                client.Close();
+                client = null;
+                AddMessage(ex.Message);
+                return;
+            }
             stream = client.GetStream();
             // Reads block at most two seconds before throwing an IOException.
             stream.ReadTimeout = 2000;
             // The reader runs on its own thread; AddMessage marshals its output back to the UI
             // thread.
-            Thread t = new Thread(new ParameterizedThreadStart(ReadResponse));
+            Thread t = new Thread(new ParameterizedThreadStart(ReadResponse)) { IsBackground = true };
             t.Start(client);
             AddMessage(String.Format("Connected to: {0}-{1}:{2}\r\n", comCihazTip.Text, this.txtIpAddress.Text, port));
             this.btnBaglan.Text = "Bağlantıyı Kapat";
@@ -117,10 +127,12 @@ namespace KioskWinApp.Views.Devices
             DateTime StartTime = DateTime.Now;
             // Runs while the client is connected, and also keeps looping after a disconnect until
             // a failed ping sets ContinueLooping, so a dropped link is retried by ping every five
-            // seconds.
-            while (client != null && client.Connected || ContinueLooping == false)
+            // seconds. The thread's own client is read; the field turning null (the connect
+            // button closed the link, or the form closed) ends the loop.
+            TcpClient readClient = (TcpClient)arg;
+            while (client != null && (readClient.Connected || ContinueLooping == false))
             {
-                if (client.Connected == true)
+                if (readClient.Connected == true)
                 {
                     if (stream.DataAvailable == true)
                     {
@@ -131,13 +143,12 @@ namespace KioskWinApp.Views.Devices
                         while (stream.DataAvailable == true)
                         {
                             Byte[] bytesToRead = new Byte[1024];
-                            stream.Read(bytesToRead, 0, 1024);
+                            int count = stream.Read(bytesToRead, 0, 1024);
                             Char[] chars = new Char[1024];
                             System.Text.Decoder d = System.Text.Encoding.ASCII.GetDecoder();
-                            // All 1024 bytes are decoded regardless of how many Read returned, so
-                            // a short read also appends the zero bytes left in the buffer.
-                            d.GetChars(bytesToRead, 0, 1024, chars, 0);
-                            response.Append(chars);
+                            // Only the bytes Read returned are decoded and appended.
+                            d.GetChars(bytesToRead, 0, count, chars, 0);
+                            response.Append(chars, 0, count);
                             AddMessage(response.ToString());
                             response.Clear();
                         }
@@ -164,8 +175,16 @@ namespace KioskWinApp.Views.Devices
             {
                 AddMessage("A timeout occured\n");
                 stream.Close();
-                client.Close();
+                readClient.Close();
             }
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // Closing the connection ends the reader thread.
+            client?.Close();
+            client = null;
+            base.OnFormClosed(e);
         }
 
         TcpClient client;

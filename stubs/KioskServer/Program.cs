@@ -88,7 +88,7 @@ app.MapPut("/api/client/ReaderDeviceV2/update", (JsonObject device) =>
     }
     return Ok(device);
 });
-app.MapGet("/api/client/ReaderDeviceV2/{guid:guid}", (Guid guid) =>
+app.MapDelete("/api/client/ReaderDeviceV2/{guid:guid}", (Guid guid) =>
 {
     lock (store)
         return store.Readers.RemoveAll(r => (string)r["GuidId"] == guid.ToString()) > 0 ? Ok(guid) : Fail("Okuyucu bulunamadı");

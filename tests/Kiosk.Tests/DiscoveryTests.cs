@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Reflection;
 using KioskWinAppV2.Services.DeviceService.Discovery;
 using KioskWinAppV2.Views.Reader;
@@ -67,6 +68,55 @@ namespace Kiosk.Tests
             Assert.Null(RfidNetworkConfigurator.ParseDeviceInfo("SOLVEREN_SETACK|mac=112233445566"));
             Assert.Null(RfidNetworkConfigurator.ParseDeviceInfo("SOLVEREN_INFO"));
             Assert.Equal("10.0.0.9", RfidNetworkConfigurator.ParseDiscoveryMessage("SOLVEREN_INFO|mac=112233445566", IPAddress.Parse("10.0.0.9")).IpAddress);
+        }
+
+        [LoopbackOnlyFact]
+        public void Discovery_keeps_a_reply_that_comes_after_a_quiet_poll()
+        {
+            var found = RfidNetworkConfigurator.DiscoverAsync(2000);
+            Thread.Sleep(800);
+            using (var device = new UdpClient())
+            {
+                var info = System.Text.Encoding.ASCII.GetBytes("SOLVEREN_INFO|mac=02AABBCCDDEE|ip=127.0.0.1|name=KAPI");
+                device.Send(info, info.Length, "127.0.0.1", RfidNetworkConfigurator.UdpPort);
+            }
+            Assert.Equal("02AABBCCDDEE", Assert.Single(found.Result).MacAddress);
+        }
+
+        [Fact]
+        public void The_search_screen_reports_an_address_that_does_not_answer_and_connects_and_disconnects_with_its_button()
+        {
+            var peer = new TcpListener(IPAddress.Loopback, 55555);
+            peer.Start();
+            // Not shown, so it starts no mDNS search.
+            var form = Ui.Run(() => { var f = new SearchReaderForm(); _ = f.Handle; return f; });
+            T Field<T>(string name) => (T)typeof(SearchReaderForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            void Connect(string ip) => Ui.Run(() =>
+            {
+                Field<TextBox>("txtIpAddress").Text = ip;
+                typeof(SearchReaderForm).GetMethod("btnBaglan_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+                return 0;
+            });
+            try
+            {
+                Connect("127.0.0.2");
+                Assert.Equal(("Bağlan", true), Ui.Run(() => (Field<Button>("btnBaglan").Text, Field<TextBox>("txtIpAddress").Enabled)));
+
+                Connect("127.0.0.1");
+                using var device = peer.AcceptTcpClient();
+                device.GetStream().Write(new byte[] { (byte)'O', (byte)'K' }, 0, 2);
+                Assert.True(Ui.WaitFor(() => Ui.Run(() => Field<RichTextBox>("richTextBox1").Text).Contains("OK")));
+                Connect("127.0.0.1");
+                Assert.Equal("Bağlan", Ui.Run(() => Field<Button>("btnBaglan").Text));
+                // The reader thread ends on its own: the run goes on.
+                Thread.Sleep(500);
+                Assert.Null(Field<TcpClient>("client"));
+            }
+            finally
+            {
+                peer.Stop();
+                Ui.Run(() => { form.Dispose(); return 0; });
+            }
         }
 
         [LoopbackOnlyFact]

@@ -168,6 +168,25 @@ namespace Kiosk.Tests
         }
 
         [Fact]
+        public void After_the_settings_dialog_the_password_box_shows_with_the_same_camera_and_a_camera_turned_off_and_on_starts_again()
+        {
+            void AfterSettingsDialog() => OnUi(() => typeof(HomeKioskForm).GetMethod("ReLoadLocationSetting", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_form, null));
+            var camera = Get<AForge.Video.DirectShow.VideoCaptureDevice>("videoSource");
+            OnUi(() => Get<TextBox>("txtPassword").Visible = false);
+            AfterSettingsDialog();
+            Assert.True(OnUi(() => Get<TextBox>("txtPassword").Visible));
+            Assert.Same(camera, Get<AForge.Video.DirectShow.VideoCaptureDevice>("videoSource"));
+
+            GlobalSetting.AppSettings.CaptureParentWebCam = false;
+            AfterSettingsDialog();
+            GlobalSetting.AppSettings.CaptureParentWebCam = true;
+            AfterSettingsDialog();
+            var restarted = Get<AForge.Video.DirectShow.VideoCaptureDevice>("videoSource");
+            Assert.NotSame(camera, restarted);
+            Assert.True(restarted.IsRunning);
+        }
+
+        [Fact]
         public void The_tray_menu_hides_and_shows_the_window()
         {
             OnUi(() => { Get<ToolStripMenuItem>("gizleToolStripMenuItem").PerformClick(); return 0; });

@@ -86,11 +86,28 @@ namespace Kiosk.Tests
                 return 0;
             });
             Assert.True(Ui.WaitFor(() => new ClientApiService().GetReaderDeviceDoorTimes(saved.GuidId.Value).Result.Payload.ToString() == "[]"));
-            Ui.Run(() => { edit.Close(); return 0; });
+
+            // Sil, answered Yes: the reader leaves the server, then the settings.
+            Ui.Run(() => { edit.BeginInvoke(new Action(Field<Button>(edit, "btnDelete").PerformClick)); return 0; });
+            Answer(edit, DialogResult.Yes);
+            Assert.True(Ui.WaitFor(() => Ui.Run(() => edit.IsDisposed)));
+            Assert.DoesNotContain("Yan Kapı", new ClientApiService().GetReaderDeviceList(1).Result.Payload.ToString());
+            GlobalSetting.LoadSettings();
+            Assert.Empty(GlobalSetting.AppSettings.Devices);
+        }
+
+        /// <summary>
+        /// Answers the message box the form has opened.
+        /// </summary>
+        private static void Answer(Form form, DialogResult answer)
+        {
+            Form message = null;
+            Assert.True(Ui.WaitFor(() => (message = Ui.Run(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Modal))) != null));
+            Ui.Run(() => message.DialogResult = answer);
         }
 
         [Fact]
-        public void A_save_stopped_by_the_name_message_leaves_the_reader_new_so_the_next_save_adds_it_once()
+        public void A_save_stopped_by_the_name_message_or_a_server_that_does_not_answer_leaves_the_reader_new_so_the_next_save_adds_it_once()
         {
             var form = Open(null);
             Ui.Run(() =>
@@ -99,14 +116,24 @@ namespace Kiosk.Tests
                 form.BeginInvoke(new Action(Field<Button>(form, "btnKaydet").PerformClick));
                 return 0;
             });
-            Form message = null;
-            Assert.True(Ui.WaitFor(() => (message = Ui.Run(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form && f.Modal))) != null));
-            Ui.Run(() => { message.Close(); return 0; });
+            Answer(form, DialogResult.OK);
             // The first save ends (and enables its button again) once the message is closed.
             Assert.True(Ui.WaitFor(() => Ui.Run(() => Field<Button>(form, "btnKaydet").Enabled)));
+
+            GlobalSetting.EndPointUrl = "http://127.0.0.1:9/api/";
             Ui.Run(() =>
             {
                 Field<Control>(form, "txtCihazTanimi").Text = "Arka Kapı";
+                form.BeginInvoke(new Action(Field<Button>(form, "btnKaydet").PerformClick));
+                return 0;
+            });
+            Answer(form, DialogResult.OK);
+            Assert.True(Ui.WaitFor(() => Ui.Run(() => Field<Button>(form, "btnKaydet").Enabled)));
+            Assert.Empty(GlobalSetting.AppSettings.Devices);
+            GlobalSetting.EndPointUrl = GlobalSetting.AppSettings.EndPointUrl;
+
+            Ui.Run(() =>
+            {
                 form.BeginInvoke(new Action(Field<Button>(form, "btnKaydet").PerformClick));
                 return 0;
             });

@@ -88,6 +88,16 @@ namespace Kiosk.Tests
             Assert.Empty(repository.StudentMovementsNotSenkron().Result);
             Assert.Contains(movement.GuidId.ToString(), _server.Get("/operator/movements"));
 
+            // A pass asked for while one runs leaves the running flag to that pass.
+            var done = new ManualResetEventSlim();
+            Assert.True(Ui.Run(() =>
+            {
+                new SyncForm(false, false, true).onProgresEnd += (s, e) => done.Set();
+                new SyncForm(false, false, true);
+                return GlobalSetting.IsRunnigSync;
+            }));
+            Assert.True(done.Wait(30000));
+
             GlobalSetting.EndPointUrl = "http://127.0.0.1:9/api/";
             KioskServerFixture.SyncPass(allData: true);
             Assert.Equal(3, repository.GetClientList().Count());

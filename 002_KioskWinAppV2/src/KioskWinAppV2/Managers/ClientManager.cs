@@ -161,19 +161,20 @@ namespace KioskWinAppV2.Managers
         }
 
         /// <summary>
-        /// Success is set only if every item is processed without an exception escaping; a partial
-        /// run leaves Success false.
+        /// Success is set only if every item is stored (the single-item call returns null for one
+        /// it could not store); a partial run leaves Success false.
         /// </summary>
         internal ResultDtoV2 UpdateSyncReportTime(IEnumerable<AppReport> syncList)
         {
             var result = new ResultDtoV2();
             try
             {
+                bool stored = true;
                 foreach (var item in syncList)
                 {
-                    UpdateSyncReportTime(item);
+                    stored &= UpdateSyncReportTime(item) != null;
                 }
-                result.Success = true;
+                result.Success = stored;
                 return result;
             }
             catch (Exception)

@@ -223,7 +223,7 @@ namespace KioskWinAppV2.Services
 
         public async Task<ResultDtoV2> RemoveReaderDevice(Guid guidId)
         {
-            return await HttpGet($"client/ReaderDeviceV2/{guidId}");
+            return await HttpDelete($"client/ReaderDeviceV2/{guidId}");
         }
 
         public async Task<ResultDtoV2> AddReaderDeviceDoorTimes(List<ReaderDeviceDoorTime> kapiGecisSaatleri)

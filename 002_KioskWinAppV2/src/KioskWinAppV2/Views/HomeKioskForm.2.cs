@@ -116,14 +116,14 @@ namespace KioskWinAppV2.Views
                 });
             }
 
+            // A fresh token cancels the clear timer of an earlier read, so it cannot clear this
+            // screen; a later card read cancels this one in turn.
+            cancelation.Cancel();
+            cancelation = new CancellationTokenSource();
             Task.Run(async () =>
             {
                 try
                 {
-                    // This delay uses the shared token, so a later successful card read through
-                    // ServerSendDataCardV1 cancels it and the screen is not cleared early. This
-                    // path never renews the token itself, so an earlier pending timer can still
-                    // clear this screen.
                     await Task.Delay(5000, cancelation.Token);
                     // Perform your desired action here
                     ClearScreen();
@@ -303,8 +303,8 @@ namespace KioskWinAppV2.Views
                 string pathFile = captureImagePath + "\\" + fileName + ".jpg";
                 try
                 {
-                    // currentFrame is read here without frameLock, so a frame swap on the UI
-                    // thread can race with compression.
+                    // A copy of the frame is made on the UI thread, where frames are swapped,
+                    // painted and disposed, and compressed here.
                     if (currentFrame != null)
                     {
                         var compressionSettings = new ImageCompressor.CompressionSettings
@@ -317,7 +317,8 @@ namespace KioskWinAppV2.Views
 
                         try
                         {
-                            ImageCompressor.CompressAndSave(currentFrame, pathFile, compressionSettings);
+                            using var frame = (Bitmap)picWebcamView.Invoke(new Func<object>(() => currentFrame?.Clone()));
+                            ImageCompressor.CompressAndSave(frame, pathFile, compressionSettings);
                         }
                         catch (Exception ex)
                         {
@@ -827,7 +828,7 @@ namespace KioskWinAppV2.Views
         {
             // Sadece ortalama yapmak için Camera Capture yaptım.
             currentFrame.Save(System.IO.Path.Combine(captureImagePath, "kkk.jpg"), ImageFormat.Jpeg);
-            SaveCapture("kkk.jpg");
+            SaveCapture("kkk");
         }
         private async Task<string> SaveCapture(string dosyaAdi)
         {
@@ -855,7 +856,10 @@ namespace KioskWinAppV2.Views
                                 MaxHeight = 720,
                                 MaintainAspectRatio = true
                             };
-                            ImageCompressor.CompressAndSave(currentFrame, pathFile, compressionSettings);
+                            // Copied on the UI thread, where frames are swapped, painted and
+                            // disposed; SendNotification calls this from a pool thread.
+                            using var frame = (Bitmap)picWebcamView.Invoke(new Func<object>(() => currentFrame?.Clone()));
+                            ImageCompressor.CompressAndSave(frame, pathFile, compressionSettings);
                             _imageUploader.EnqueueImage(pathFile);
 
                             return pathFile;

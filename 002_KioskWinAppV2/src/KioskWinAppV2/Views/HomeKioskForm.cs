@@ -159,7 +159,7 @@ namespace KioskWinAppV2.Views
         private void ShowSettingForm()
         {
             GlobalSetting.AppSettings.PasswordEntryActive = false;
-            var fml = new SettingForm();
+            using var fml = new SettingForm();
             fml.ShowDialog();
             ReLoadLocationSetting();
         }
@@ -181,7 +181,7 @@ namespace KioskWinAppV2.Views
                 if (videoSource != null)
                 {
                     Log.Information($" WebCamCapture: videoSource not null");
-                    // The same camera keeps running and the rest of this method is skipped; a
+                    // The same camera keeps running and only its start below is skipped; a
                     // different camera is stopped and detached before a new one is opened.
                     if (videoSource.Source != GlobalSetting.AppSettings.CaptureParentWebCamId)
                     {                        
@@ -190,7 +190,7 @@ namespace KioskWinAppV2.Views
                         videoSource = null;
                     }
                     else
-                        return;
+                        goto applySettings;
                 }
                 videoDevices = new FilterInfoCollection(FilterCategory.VideoInputDevice);
 
@@ -250,14 +250,16 @@ namespace KioskWinAppV2.Views
             else
             {
                 Log.Error($" WebCamCapture: {GlobalSetting.AppSettings.CaptureParentWebCam} - CaptureParentWebCamId: {GlobalSetting.AppSettings.CaptureParentWebCamId}");
-                // Turning capture off stops the camera but keeps the reference, so enabling the
-                // same camera again returns early above without restarting it.
+                // Turning capture off stops the camera and drops it, so enabling it again starts
+                // the camera anew.
                 if (videoSource != null)
                 {
                     videoSource.NewFrame -= VideoSource_NewFrame;
                     videoSource.SignalToStop();
+                    videoSource = null;
                 }
             }
+        applySettings:
             AppSettingLocal.ConnectionString = GlobalSetting.AppSettings.ConnectionString;
             AppSettingLocal.SchoolCode = GlobalSetting.AppSettings.Client?.SchoolCode;
 
@@ -544,14 +546,15 @@ namespace KioskWinAppV2.Views
                 _messageCancellationTokenSource?.Dispose();
                 _messageCancellationTokenSource = new CancellationTokenSource();
 
+                // The delay and the check use this message's own token, so only a newer message
+                // (which cancels it) stops this clear.
+                var token = _messageCancellationTokenSource.Token;
                 _ = Task.Run(async () =>
                 {
                     try
                     {
-                        // The delay and the check read the field, not a captured token, so a newer
-                        // message swapping the source in between stops this clear.
-                        await Task.Delay(5000, _messageCancellationTokenSource.Token);
-                        if (!_messageCancellationTokenSource.Token.IsCancellationRequested)
+                        await Task.Delay(5000, token);
+                        if (!token.IsCancellationRequested)
                         {
                             // The label is cleared through BeginInvoke because this code runs on a
                             // pool thread.
@@ -630,8 +633,9 @@ namespace KioskWinAppV2.Views
                 service.OnReconnect += ReaderService_OnReconnect;
                 service.OnReaderUpdate += ReaderService_OnReaderUpdateData;
                 service.Connect();
-                // This list is changed from several pool tasks at once without a lock.
-                _readerServices.Add(service);
+                // This list is changed from several pool tasks at once, so the add takes a lock.
+                lock (_readerServices)
+                    _readerServices.Add(service);
                 Log.Information("ConnectReader - Reader: {CihazTanimi}", reader.CihazTanimi);
             }
             catch (Exception e)

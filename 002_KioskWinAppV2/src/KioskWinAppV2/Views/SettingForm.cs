@@ -106,7 +106,7 @@ namespace KioskWinAppV2.Views
             // The value name must stay the same here and in AutoStartAppCheck, or the checkbox
             // will not reflect the registry. The path is quoted so that a folder with spaces still
             // starts Updater.exe rather than the app itself.
-            RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
+            using RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
             if (chAutoStartWindows.Checked)
             {
                 // An existing entry is left as it is, so its stored path is not overwritten.
@@ -180,7 +180,9 @@ namespace KioskWinAppV2.Views
                 {
                     // The database is created first, then the button is enabled before
                     // PerformClick. PerformClick raises Click only on an enabled button.
-                    await CreateDatabaseAndRunScripts_Sqlite();
+                    // A database that could not be created is not enabled and not synced.
+                    if (!await CreateDatabaseAndRunScripts_Sqlite())
+                        return;
                     GlobalSetting.AppSettings.EnabledDatabase = true;
                     btnDataSyncAll.Enabled = true;
                     btnDataSyncAll.PerformClick();
@@ -200,7 +202,7 @@ namespace KioskWinAppV2.Views
 
         }
 
-        private async Task CreateDatabaseAndRunScripts_Sqlite()
+        private async Task<bool> CreateDatabaseAndRunScripts_Sqlite()
         {
             try
             {
@@ -216,13 +218,13 @@ namespace KioskWinAppV2.Views
                 {
                     MessageBox.Show("Veritabanı oluşturma scripti alınamadı: " + response.Message);
 
-                    return;
+                    return false;
                 }
 
                 if (string.IsNullOrWhiteSpace(sqlScript))
                 {
                     MessageBox.Show("Veritabanı oluşturma scripti bulunamadı");
-                    return;
+                    return false;
                 }
 
 
@@ -230,11 +232,12 @@ namespace KioskWinAppV2.Views
                 repo.CreateDatabase(sqlScript);
 
                 GlobalSetting.AppSettings.EnabledDatabase = true;
-
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show("Veritabanı oluşturma veya script çalıştırma hatası: " + ex.Message);
+                return false;
             }
 
         }
@@ -277,6 +280,7 @@ namespace KioskWinAppV2.Views
                  string.IsNullOrWhiteSpace(pass))
                 {
                     MessageBox.Show("Bilgileri giriniz!");
+                    btnDatabaseSave.Enabled = true;
                     return;
                 }
 
@@ -298,9 +302,12 @@ namespace KioskWinAppV2.Views
                     MessageBox.Show("Okul bilgisi eksik, önce giriş yapınız", "Bilgi");
                     new Login().ShowDialog();
                     // Login can be cancelled. The school code is checked again, and nothing is
-                    // saved if it is still empty.
+                    // saved if it is still empty; the button can be used again.
                     if (string.IsNullOrWhiteSpace(GlobalSetting.AppSettings.SchoolCode))
+                    {
+                        btnDatabaseSave.Enabled = true;
                         return;
+                    }
                     else
                     {
                         // The database name comes from the school code, e.g. "ABC" gives
@@ -329,9 +336,9 @@ namespace KioskWinAppV2.Views
 
                     // bağlantıyı tekrar aç
                     conn = new SqlConnection(localconnString);
-                    // CreateDatabaseAndRunScripts reports its own errors and returns normally, so
-                    // this second open is what shows whether the database now exists. If it fails,
-                    // control goes to the outer catch and nothing is saved.
+                    // CreateDatabaseAndRunScripts reports its own errors; a failed batch is thrown on
+                    // to the outer catch, and a script it could not get leaves no database, so this
+                    // second open fails. Either way nothing is saved.
                     conn.Open();
                     conn.Close();
                 }
@@ -392,12 +399,12 @@ namespace KioskWinAppV2.Views
                     return;
                 }
 
-                // Script içindeki GO komutlarını ayırarak çalıştır
-                var batches = System.Text.RegularExpressions.Regex.Replace(sqlScript, "@DbName@", dbName.Replace("$", "$$"), System.Text.RegularExpressions.RegexOptions.IgnoreCase)
-                    .Split(new[] { "GO" }, StringSplitOptions.RemoveEmptyEntries);
+                // Script içindeki GO komutlarını ayırarak çalıştır (only a line that is GO alone)
+                var batches = System.Text.RegularExpressions.Regex.Split(System.Text.RegularExpressions.Regex.Replace(sqlScript, "@DbName@", dbName.Replace("$", "$$"), System.Text.RegularExpressions.RegexOptions.IgnoreCase),
+                    @"^\s*GO\s*$", System.Text.RegularExpressions.RegexOptions.Multiline);
 
-                // Batches run in order. The first one that throws stops the rest, and the catch
-                // only shows a message.
+                // Batches run in order. The first one that throws stops the rest; the catch shows
+                // a message and throws on, so the caller saves nothing.
                 foreach (var batch in batches)
                 {
                     var trimmed = batch.Trim();
@@ -412,6 +419,7 @@ namespace KioskWinAppV2.Views
             catch (Exception ex)
             {
                 MessageBox.Show("Veritabanı oluşturma veya script çalıştırma hatası: " + ex.Message);
+                throw;
             }
 
         }
@@ -433,7 +441,7 @@ namespace KioskWinAppV2.Views
             // Setting Checked here fires chAutoStartWindows_CheckedChanged. That handler writes
             // only when the Run value and the box disagree, so showing the registry state never
             // rewrites it.
-            RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
+            using RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
 
             if (rk.GetValue("SolveRen Kiosk") != null)
             {
@@ -672,7 +680,7 @@ namespace KioskWinAppV2.Views
             var TextMod = txtLocalServerKioskIpAdres.Text.Trim().Replace(@"\\", @"\");
             GlobalSetting.AppSettings.SocketLocalKioskUrl = TextMod;
 
-            GlobalSetting.AppSettings.SocketLocalKioskUrl = txtLocalServerKioskIpAdres.Text.Trim() ?? "";
+            GlobalSetting.AppSettings.SocketLocalKioskUrl = TextMod ?? "";
             GlobalSetting.SaveSettings();
         }
 

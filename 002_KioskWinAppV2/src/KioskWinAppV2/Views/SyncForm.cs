@@ -132,6 +132,8 @@ public partial class SyncForm : Form
 
     private async Task LoadSync()
     {
+        // Set by the pass that runs; a call that finds a pass running leaves the flag to it.
+        bool running = false;
         try
         {
             // Only one sync pass runs at a time, and a second call logs a line and returns.
@@ -140,7 +142,7 @@ public partial class SyncForm : Form
                 richTextBox1.AppendLine($"{DateTime.Now:HH:mm:ss:fff}: Syncing is already running...");
                 return;
             }
-            GlobalSetting.IsRunnigSync = true;
+            GlobalSetting.IsRunnigSync = running = true;
             richTextBox1.Clear();
             WriteDisplayLog("EnabledDatabase: " + GlobalSetting.AppSettings.EnabledDatabase.ToString());
 
@@ -373,7 +375,8 @@ public partial class SyncForm : Form
         }
         finally
         {
-            GlobalSetting.IsRunnigSync = false;
+            if (running)
+                GlobalSetting.IsRunnigSync = false;
             Log.Information("Syncing end... {test:l}", "test");
             DebugWriteLine("Syncing end ...");
             WriteDisplayLog(DateTime.Now.ToString("HH:mm:ss:fff") + " Syncing End...");

@@ -189,7 +189,11 @@ namespace KioskWinAppV2.Views.Reader
                     }
                     else
                     {
+                        // Not added on the server: the entry leaves the local list again, and the
+                        // reader stays new for the next save.
+                        GlobalSetting.AppSettings.Devices.Remove(cihaz);
                         MessageBox.Show(addReaderDevice.Message);
+                        return;
                     }
                 }
                 else
@@ -263,9 +267,13 @@ namespace KioskWinAppV2.Views.Reader
                 var device = GlobalSetting.AppSettings.Devices.Where(t => t.Id == cihaz.Id).FirstOrDefault();
                 if (device != null)
                 {
-                    // The server call is awaited before the local removal, but its result is not
-                    // checked. The local entry is removed and saved either way.
-                    await clientService.RemoveReaderDevice(device.GuidId ?? Guid.Empty);
+                    // The local entry is removed and saved only once the server has removed it.
+                    var response = await clientService.RemoveReaderDevice(device.GuidId ?? Guid.Empty);
+                    if (!response.Success)
+                    {
+                        MessageBox.Show(response.Message);
+                        return;
+                    }
                     GlobalSetting.AppSettings.Devices.Remove(device);
                     GlobalSetting.SaveSettings();
                     this.Close();
@@ -320,11 +328,12 @@ namespace KioskWinAppV2.Views.Reader
         {
             ComboBoxEdit comboBox = (ComboBoxEdit)sender;
             // Turns a friendly name into the port name. "USB Serial Device (COM3)" splits to
-            // "COM3)" and becomes "COM3". It takes the text after the first '(' only; a name
-            // without one ("/dev/ttyS0") is the port name as it is.
+            // "COM3)" and becomes "COM3". It takes the text after the last '(', so an earlier one
+            // in the name is passed over; a name without one ("/dev/ttyS0") is the port name as
+            // it is.
             if (!comboBox.Text.StartsWith("COM") && comboBox.Text.Contains("("))
             {
-                comboBox.Text = comboBox.Text.Split('(')[1].Replace(")", "");
+                comboBox.Text = comboBox.Text.Split('(').Last().Replace(")", "");
             }
         }
 

@@ -58,8 +58,9 @@ namespace KioskWinAppV2.Views.Reader
                     AddMessage("-----item end------" + System.Environment.NewLine);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                AddMessage(ex.Message);
             }
             finally
             {
@@ -73,7 +74,7 @@ namespace KioskWinAppV2.Views.Reader
         {
             if (richTextBox1.InvokeRequired)
             {
-                richTextBox1.Invoke((Action<string>)AddMessage, message + Environment.NewLine);
+                richTextBox1.Invoke((Action<string>)AddMessage, message);
             }
             else
             {
@@ -105,12 +106,23 @@ namespace KioskWinAppV2.Views.Reader
             int port = 55555;
 
             client = new TcpClient();
-            client.Connect(txtIpAddress.Text.Trim(), port);
+            try
+            {
+                client.Connect(txtIpAddress.Text.Trim(), port);
+            }
+            catch (SocketException ex)
+            {
+                // An address that does not answer leaves the form as it was, not connected.
+                client.Close();
+                client = null;
+                AddMessage(ex.Message);
+                return;
+            }
             stream = client.GetStream();
             stream.ReadTimeout = 2000;
             // Reading runs on its own thread so the form stays responsive. Output reaches the UI
             // only through AddMessage.
-            Thread receiveThread = new Thread(new ParameterizedThreadStart(ReadResponse));
+            Thread receiveThread = new Thread(new ParameterizedThreadStart(ReadResponse)) { IsBackground = true };
             receiveThread.Start(client);
             AddMessage($"Connected to:  {txtIpAddress.Text}:{port}\r\n");
             btnBaglan.Text = "Bağlantıyı Kapat";
@@ -123,9 +135,12 @@ namespace KioskWinAppV2.Views.Reader
             bool timeOutEventCheck = false;
             DateTime lastDataTime = DateTime.Now;
 
-            while (client != null && client.Connected || !timeOutEventCheck)
+            // The thread's own client is read; the field turning null (the connect button closed
+            // the connection, or the form closed) ends the loop as well.
+            TcpClient readClient = (TcpClient)arg;
+            while (client != null && (readClient.Connected || !timeOutEventCheck))
             {
-                if (!client.Connected)
+                if (!readClient.Connected)
                 {
                     // After 5 seconds without data, a successful ping restarts the wait and a
                     // failed ping ends the loop.
@@ -154,13 +169,13 @@ namespace KioskWinAppV2.Views.Reader
                     while (stream.DataAvailable)
                     {
                         byte[] readBuffer = new byte[1024];
-                        stream.Read(readBuffer, 0, 1024);
+                        int count = stream.Read(readBuffer, 0, 1024);
 
                         char[] charBuffer = new char[1024];
                         ASCIIEncoding ascii = new ASCIIEncoding();
-                        ascii.GetDecoder().GetChars(readBuffer, 0, 1024, charBuffer, 0);
+                        ascii.GetDecoder().GetChars(readBuffer, 0, count, charBuffer, 0);
 
-                        sb.Append(charBuffer);
+                        sb.Append(charBuffer, 0, count);
 
                         //Update GUI:
                         AddMessage(sb.ToString());
@@ -173,7 +188,7 @@ namespace KioskWinAppV2.Views.Reader
             {
                 AddMessage("A timeout occured\n");
                 stream.Close();
-                client.Close();
+                readClient.Close();
             }
         }
 
@@ -212,6 +227,14 @@ namespace KioskWinAppV2.Views.Reader
         private void SearchReaderForm_Shown(object sender, EventArgs e)
         {
             SearchReaderAsync();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // Closing the connection ends the reader thread.
+            client?.Close();
+            client = null;
+            base.OnFormClosed(e);
         }
     }
 }

@@ -26,9 +26,10 @@ namespace KioskWinAppV2.Services.DeviceService.Discovery
             // opening a second socket.
             if (_udpClient != null) return true;
             _cts = new CancellationTokenSource();
+            UdpClient? udp = null;
             try
             {
-                var udp = new UdpClient();
+                udp = new UdpClient();
                 udp.EnableBroadcast = true;
                 // ReuseAddress lets the one-shot discovery and configuration sockets in
                 // RfidNetworkConfigurator bind the same port while this listener stays open.
@@ -44,7 +45,8 @@ namespace KioskWinAppV2.Services.DeviceService.Discovery
             catch (Exception ex)
             {
                 LogMessage?.Invoke($"UDP başlatma hatası: {ex.Message}");
-                _udpClient?.Close();
+                // The socket that could not be bound is closed here; it was never stored.
+                udp?.Close();
                 _udpClient = null;
                 _cts = null;
                 return false;

@@ -66,23 +66,27 @@ namespace KioskWinAppV2.Services.DeviceService.Discovery
             // Listens for the full listenMs even after replies arrive, so slow devices are still
             // collected; replies with the same MAC overwrite earlier ones.
             var endTime = DateTime.UtcNow.AddMilliseconds(listenMs);
+            Task<UdpReceiveResult>? receiveTask = null;
             while (DateTime.UtcNow < endTime && !cancellationToken.IsCancellationRequested)
             {
-                var receiveTask = udp.ReceiveAsync();
+                // A receive still pending after a poll is awaited again, so the reply it gets is
+                // not lost to a receive nobody reads.
+                receiveTask ??= udp.ReceiveAsync();
                 // At least 1 ms so Task.Delay never gets zero or a negative value near the
                 // deadline.
                 var remainMs = (int)Math.Max(1, (endTime - DateTime.UtcNow).TotalMilliseconds);
-                // Polling every 500 ms lets cancellation be noticed; a receive left pending after
-                // a timeout is awaited again only through the next ReceiveAsync call.
+                // Polling every 500 ms lets cancellation be noticed.
                 var pollTask = Task.Delay(Math.Min(500, remainMs), cancellationToken);
 
                 if (await Task.WhenAny(receiveTask, pollTask) != receiveTask)
                     continue;
 
+                var received = receiveTask;
+                receiveTask = null;
                 UdpReceiveResult result;
                 // A faulted receive (for example an ICMP-caused socket error) is skipped rather
                 // than ending discovery.
-                try { result = receiveTask.Result; }
+                try { result = received.Result; }
                 catch { continue; }
 
                 var message = Encoding.ASCII.GetString(result.Buffer).Trim();

@@ -55,7 +55,7 @@ namespace Transport
         /// <summary>
         /// Reconnects or listens again after the active socket is lost
         /// </summary>
-        private bool debug;
+        private bool shouldReconnect;
 
         /// <summary>
         /// True if the object is already disposed
@@ -84,8 +84,8 @@ namespace Transport
         /// Default connect and receive timeouts of 5000 ms, exposed through GetConnectTimeout and
         /// GetReceiveTimeout.
         /// </summary>
-        private int pingTime = 5000;
-        private int pingTimeOut = 5000;
+        private int connectTimeout = 5000;
+        private int receiveTimeout = 5000;
         public event Win32SocketAcceptHandler Accepted;
         public event Win32SocketHandler Connected;
         public event Win32SocketHandler Connecting;
@@ -128,33 +128,28 @@ namespace Transport
         #endregion [ constructor & destructor ]    
 
         #region [ PUBLIC PROPERTYS ]
-        [System.Runtime.CompilerServices.SpecialName]
         public bool GetIsAcceptEnabled()
         {
             return this.isAcceptEnabled;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetIsAcceptEnabled(bool value)
         {
             this.isAcceptEnabled = value;
         }
 
         //Get or Set if the socket reconnects or listens again after it is lost
-        [System.Runtime.CompilerServices.SpecialName]
         public bool GetShouldReconnect()
         {
-            return this.debug;
+            return this.shouldReconnect;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetShouldReconnect(bool value)
         {
-            this.debug = value;
+            this.shouldReconnect = value;
         }
 
         //True if the socket already disposed
-        [System.Runtime.CompilerServices.SpecialName]
         public bool GetIsDisposed()
         {
             return this.mDisposed;
@@ -162,13 +157,11 @@ namespace Transport
 
         //Get or Set the size of the buffer used by the socket to cache the received data.
         //Note: Default value is 400000
-        [System.Runtime.CompilerServices.SpecialName]
         public int GetReceiveBufferSize()
         {
             return this.receiveBufferSize;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetReceiveBufferSize(int value)
         {
             this.receiveBufferSize = value;
@@ -179,13 +172,11 @@ namespace Transport
 
         //Get or Set the size of the buffer used by the socket to cache the data that will be sent.
         //Note: Default value is 400000
-        [System.Runtime.CompilerServices.SpecialName]
         public int GetSendBufferSize()
         {
             return this.sendBufferSize;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetSendBufferSize(int value)
         {
             this.sendBufferSize = value;
@@ -194,47 +185,40 @@ namespace Transport
 
         //Get or Set the connect timeout.
         //Note: Default value is 5000
-        [System.Runtime.CompilerServices.SpecialName]
         public int GetConnectTimeout()
         {
-            return this.pingTime;
+            return this.connectTimeout;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetConnectTimeout(int value)
         {
-            this.pingTime = value;
+            this.connectTimeout = value;
         }
 
         //Get or Set the receive timeout.
         //Note: Default value is 5000
-        [System.Runtime.CompilerServices.SpecialName]
         public int GetReceiveTimeout()
         {
-            return this.pingTimeOut;
+            return this.receiveTimeout;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetReceiveTimeout(int value)
         {
-            this.pingTimeOut = value;
+            this.receiveTimeout = value;
         }
 
         //Get or Set the DataProtocol 
-        [System.Runtime.CompilerServices.SpecialName]
         public Win32DataProtocol GetDataProtocol()
         {
             return this.mDataProtocol;
         }
 
-        [System.Runtime.CompilerServices.SpecialName]
         public void SetDataProtocol(Win32DataProtocol value)
         {
             this.mDataProtocol = value;
         }
 
         //Handle of the active socket, -1 if there is none
-        [System.Runtime.CompilerServices.SpecialName]
         public int GetHandle()
         {
             if (this.ActiveSocket == null) { return -1; }
@@ -242,7 +226,6 @@ namespace Transport
         }
 
         //Clients of the active socket
-        [System.Runtime.CompilerServices.SpecialName]
         public Dictionary<int, IWin32Socket> GetClients()
         {
             if (this.ActiveSocket == null) { return null; }
@@ -250,7 +233,6 @@ namespace Transport
         }
 
         //Id of the active socket
-        [System.Runtime.CompilerServices.SpecialName]
         public Guid GetId()
         {
             if (this.ActiveSocket == null) { return Guid.Empty; }
@@ -258,7 +240,6 @@ namespace Transport
         }
 
         //Remote end point of the active socket
-        [System.Runtime.CompilerServices.SpecialName]
         public EndPoint GetRemoteEndPoint()
         {
             if (this.ActiveSocket == null) { return null; }
@@ -266,7 +247,6 @@ namespace Transport
         }
 
         //Local end point of the active socket
-        [System.Runtime.CompilerServices.SpecialName]
         public EndPoint GetLocalEndPoint()
         {
             if (this.ActiveSocket == null) { return null; }
@@ -274,7 +254,6 @@ namespace Transport
         }
 
         //State of the active socket
-        [System.Runtime.CompilerServices.SpecialName]
         public Win32SocketState GetState()
         {
             if (this.ActiveSocket == null) { return Win32SocketState.NotCreated; }
@@ -282,7 +261,6 @@ namespace Transport
         }
 
         //True if the active socket is the server socket
-        [System.Runtime.CompilerServices.SpecialName]
         public bool IsServerSocketActive()
         {
             return ReferenceEquals(this.ActiveSocket, this.ServerSocket);
@@ -402,19 +380,19 @@ namespace Transport
         /// <summary>
         /// Start a listening for any comunication
         /// </summary>
-        /// <param name="backlog"></param>
-        public bool Listen(int backlog)
+        /// <param name="port"></param>
+        public bool Listen(int port)
         {
-            // A timeout of -1 is passed for listening without a connect timeout.
-            return this.Listen(backlog, -1);
+            // A maxConnection of -1 is passed for listening with no limit on the clients.
+            return this.Listen(port, -1);
         }
 
         /// <summary>
         /// Start a listening for any comunication
         /// </summary>
-        /// <param name="backlog"></param>
-        /// <param name="connectTimeout"></param>
-        private bool Listen(int backlog, int connectTimeout)
+        /// <param name="port"></param>
+        /// <param name="maxConnection"></param>
+        private bool Listen(int port, int maxConnection)
         {
             if (this.mDisposed) { return false; }
             if (this.ActiveSocket != null && !(ReferenceEquals(this.ActiveSocket, this.ServerSocket)))
@@ -423,19 +401,19 @@ namespace Transport
                 return false;
             }
             this.ActiveSocket = this.ServerSocket;
-            return this.ServerSocket.Listen(backlog, connectTimeout);
+            return this.ServerSocket.Listen(port, maxConnection);
         }
 
         /// <summary>
         /// Try to send a bytes to the host
         /// </summary>
         /// <param name="array">bytes to be send</param>
-        public bool SendBytes(byte[] array, int start, int end)
+        public bool SendBytes(byte[] array, int offset, int length)
         {
             if (this.mDisposed) { return false; }
             // Throws NullReferenceException if neither Connect nor Listen has set an active
             // socket; the other send and option calls behave the same way.
-            return this.ActiveSocket.Send(array, start, end);
+            return this.ActiveSocket.Send(array, offset, length);
         }
 
         /// <summary>
@@ -592,7 +570,7 @@ namespace Transport
                         if (origin != Win32SocketState.Disconnected) { this.OnDisconnected(Sender); };
                         // Automatic reconnection applies only to the socket still in use, not
                         // disposed, with reconnection enabled; it runs off the calling thread.
-                        if (ReferenceEquals(this.ActiveSocket, Sender) && (!Sender.IsDisposed) && this.debug)
+                        if (ReferenceEquals(this.ActiveSocket, Sender) && (!Sender.IsDisposed) && this.shouldReconnect)
                         {
                             new SocketAction(this.reConnect).BeginInvoke(Sender, null, null);
                         }
@@ -601,7 +579,7 @@ namespace Transport
                         this.OnListening(Sender);
                         break;
                     case Win32SocketState.NotListening:
-                        if (ReferenceEquals(this.ActiveSocket, Sender) && (!Sender.IsDisposed) && this.debug)
+                        if (ReferenceEquals(this.ActiveSocket, Sender) && (!Sender.IsDisposed) && this.shouldReconnect)
                         {
                             new SocketAction(this.reListening).BeginInvoke(Sender, null, null);
                         }
@@ -697,8 +675,7 @@ namespace Transport
         {
             if (this.mDisposed) { return; }
             Thread.Sleep(3000);
-            // Relistens on the old local port; that port is passed as the backlog argument of
-            // Listen.
+            // Relistens on the old local port.
             this.Listen(((IPEndPoint)Sender.LocalIp).Port);
         }
 
@@ -746,7 +723,7 @@ namespace Transport
             // attempt.
             this.mDisposed = true;
             this.mDontDispose = false;
-            this.debug = false;
+            this.shouldReconnect = false;
             this.Disconnect();
             this.mDontDispose = true;
         }

@@ -69,10 +69,7 @@ namespace PRILEREN
             // replies through HandleDataReceived instead.
             if (socket != null)
             {
-                // The cast assumes every socket passed in is a DataSocket and throws
-                // InvalidCastException otherwise.
-                DataSocket _socket = (DataSocket)socket;
-                _socket.DataReceive += new Win32SocketReceiveHandler(_socket_DataReceive);
+                socket.DataReceive += new Win32SocketReceiveHandler(_socket_DataReceive);
             }
         }
 
@@ -177,8 +174,7 @@ namespace PRILEREN
             // added there.
             if (this.ReaderSocket != null)
             {
-                DataSocket _socket = (DataSocket)this.ReaderSocket;
-                _socket.DataReceive -= new Win32SocketReceiveHandler(_socket_DataReceive);
+                this.ReaderSocket.DataReceive -= new Win32SocketReceiveHandler(_socket_DataReceive);
             }
         }
     }

@@ -284,25 +284,25 @@ namespace System
         /// <summary>
         /// Aborts a managed thread and terminates it.
         /// </summary>
-        /// <param name="_thread">Thread to abort</param>
+        /// <param name="thread">Thread to abort</param>
         /// <returns>Operation was succeeded or not.</returns>
-        public static bool AbortThread(Thread _thread)
+        public static bool AbortThread(Thread thread)
         {
             int exitCode = 0;
             // Exceptions from Abort are swallowed so that the native termination step is still
             // attempted.
             try
             {
-                _thread.Abort();
+                thread.Abort();
             }
             catch
             {
             }
             // Returns false if the exit code cannot be read or if TerminateThread reports failure
             // (0). Returns true only when both succeed.
-            if (GetExitCodeThread(_thread.ManagedThreadId, out exitCode))
+            if (GetExitCodeThread(thread.ManagedThreadId, out exitCode))
             {
-                if (TerminateThread(_thread.ManagedThreadId, exitCode) == 0)
+                if (TerminateThread(thread.ManagedThreadId, exitCode) == 0)
                 {
                     return false;
                 }
@@ -403,12 +403,9 @@ namespace System
         {
             public short wVersion;
             public short wHighVersion;
-            /// <summary>
-            /// Array sizes match WSA_DescriptionSize and WSA_SysStatusSize above.
-            /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 257)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = WSA_DescriptionSize)]
             public char[] szDescription;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 129)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = WSA_SysStatusSize)]
             public char[] szSystemStatus;
             public short iMaxSockets;
             public short iMaxUdpDg;

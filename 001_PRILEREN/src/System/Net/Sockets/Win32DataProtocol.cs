@@ -183,13 +183,13 @@ namespace System.Net.Sockets
 
             l_list.AddRange(data);
 
-            byte[] l_pror = CheckData(l_list);
+            byte[] l_frame = CheckData(l_list);
 
             l_list.Clear();
 
             l_list = null;
 
-            return l_pror;
+            return l_frame;
         }
 
         /// <summary>

@@ -42,10 +42,10 @@ namespace KioskWinAppV2
             KioskWinAppV2.Core.GlobalSetting.SocketUrl = "https://socket.kiosk.example";
             KioskWinAppV2.Core.GlobalSetting.EndPointUrl = "https://webapi.kiosk.example/api/";
 
-            var vrsion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            var version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-            KioskWinAppV2.Core.GlobalSetting.AppVersion = vrsion;
-            Business.Core.AppSettingLocal.ProductVersion = vrsion;
+            KioskWinAppV2.Core.GlobalSetting.AppVersion = version;
+            Business.Core.AppSettingLocal.ProductVersion = version;
 
             // Visual styles and text rendering must be set before the first form is
             // created.

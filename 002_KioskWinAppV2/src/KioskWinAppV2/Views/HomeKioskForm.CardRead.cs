@@ -728,15 +728,15 @@ namespace KioskWinAppV2.Views
             switch (status)
             {
                 case "Ok":
-                    listViewItem.ImageIndex = 1;
+                    listViewItem.ImageIndex = ImageOk;
                     listViewItem.ToolTipText = "Cihaz Bağlı\n" + item.CihazTanimi;
                     break;
                 case "Retry":
-                    listViewItem.ImageIndex = 2;
+                    listViewItem.ImageIndex = ImageRetry;
                     listViewItem.ToolTipText = "Cihaz Bağlantı Deneniyor\n" + item.CihazTanimi;
                     break;
                 case "Warning":
-                    listViewItem.ImageIndex = 3;
+                    listViewItem.ImageIndex = ImageWarning;
                     listViewItem.ToolTipText = "Cihaz Bağlı Değil\n" + item.CihazTanimi;
                     break;
                 default:

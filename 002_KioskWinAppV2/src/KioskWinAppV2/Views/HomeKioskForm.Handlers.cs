@@ -279,7 +279,7 @@ namespace KioskWinAppV2.Views
 
         private void PicBoxWaitLogo_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (!disagnActive)
+            if (!designActive)
                 return;
             if (e.Delta > 0 && picBoxWaitLogo.Width < 15 * Width && picBoxWaitLogo.Height < 15 * Height)
                 picBoxWaitLogo.Size = new Size((int)(picBoxWaitLogo.Width * 1.1), (int)(picBoxWaitLogo.Height * 1.1));
@@ -291,7 +291,7 @@ namespace KioskWinAppV2.Views
 
         private void LblBodyCommand_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (!disagnActive)
+            if (!designActive)
                 return;
             var size = Math.Max(6f, lblBodyCommand.Font.Size + Math.Sign(e.Delta));
             lblBodyCommand.Font = new Font(lblBodyCommand.Font.FontFamily, size, lblBodyCommand.Font.Style);

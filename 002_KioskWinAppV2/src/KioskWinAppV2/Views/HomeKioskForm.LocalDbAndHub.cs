@@ -108,12 +108,12 @@ public partial class HomeKioskForm : Form
             // The photo is taken before the local database call, so its path is stored with the
             // movement record.
             var newPath = TakePhoto("");
-            var _localfrmDownstreamMessage = await clientManager.SendAnonsWithCardnumber_LocalDb(cardNumber, readType, newPath);
-            if (_localfrmDownstreamMessage.Success && _localfrmDownstreamMessage.Payload != null)
+            var getAnonsWithCardNumber = await clientManager.SendAnonsWithCardnumber_LocalDb(cardNumber, readType, newPath);
+            if (getAnonsWithCardNumber.Success && getAnonsWithCardNumber.Payload != null)
             {
                 ResponseDataDto localdataResponse;
                 #region Anons Bilgilerini Bul
-                var strData = JsonConvert.SerializeObject(_localfrmDownstreamMessage.Payload);
+                var strData = JsonConvert.SerializeObject(getAnonsWithCardNumber.Payload);
                 // Swapping in a fresh token cancels any pending ScheduleClearScreen from an
                 // earlier read. That keeps the old timer from clearing the details of this read.
                 cancelation.Cancel();
@@ -123,10 +123,10 @@ public partial class HomeKioskForm : Form
                 cancelation = new CancellationTokenSource();
                 // Stays empty when SuccessList is null or has no items, so ShowScreenDetail gets
                 // an empty list rather than null.
-                List<ReceivedAnnouncement> t1 = new List<ReceivedAnnouncement>();
+                List<ReceivedAnnouncement> statusOK = new List<ReceivedAnnouncement>();
                 if (localdataResponse.SuccessList != null && localdataResponse.SuccessList.Count() > 0)
                 {
-                    t1 = localdataResponse.SuccessList.Select(r => r.StudentMovement).ToList();
+                    statusOK = localdataResponse.SuccessList.Select(r => r.StudentMovement).ToList();
                 }
 
                 #endregion
@@ -148,7 +148,7 @@ public partial class HomeKioskForm : Form
                 }
                 // Personnel data takes precedence; student movements are shown only when no
                 // personnel record came back.
-                await (localdataResponse.Personnel != null ? ShowScreenDetailPersonel(localdataResponse.Personnel) : ShowScreenDetail(t1));
+                await (localdataResponse.Personnel != null ? ShowScreenDetailPersonel(localdataResponse.Personnel) : ShowScreenDetail(statusOK));
 
                 // Fire-and-forget: a failing notification is only logged and never blocks or fails
                 // the card read.
@@ -176,7 +176,7 @@ public partial class HomeKioskForm : Form
             }
             else
             {
-                DisplayMessageText(_localfrmDownstreamMessage.Message);
+                DisplayMessageText(getAnonsWithCardNumber.Message);
                 return false;
             }
         }

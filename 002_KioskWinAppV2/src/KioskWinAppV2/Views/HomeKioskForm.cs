@@ -66,7 +66,7 @@ namespace KioskWinAppV2.Views
         private int timeoutCheckConnectionSignalStateCount;
         private bool checkingConnectionSignalState = false;
         private int kapanmaIcinGecenSure;
-        private bool disagnActive = false;
+        private bool designActive = false;
         readonly CardReadGate _cardGate = new(3000L, 60000L); 
 
         private System.ComponentModel.IContainer components;
@@ -159,8 +159,8 @@ namespace KioskWinAppV2.Views
         private void ShowSettingForm()
         {
             GlobalSetting.AppSettings.PasswordEntryActive = false;
-            using var fml = new SettingForm();
-            fml.ShowDialog();
+            using var settingForm = new SettingForm();
+            settingForm.ShowDialog();
             ReLoadLocationSetting();
         }
         /// <summary>
@@ -375,7 +375,7 @@ namespace KioskWinAppV2.Views
 
             if (!File.Exists(lnkFile))
             {
-                object shDesktop = (object)"Desktop";
+                object shDesktop = "Desktop";
                 IWshRuntimeLibrary.WshShell shell = new IWshRuntimeLibrary.WshShell();
                 string shortcutAddress = (string)shell.SpecialFolders.Item(ref shDesktop) + "\\SolveRen Kiosk Modülü.lnk";
                 IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)shell.CreateShortcut(shortcutAddress);

@@ -125,8 +125,8 @@ namespace KioskWinAppV2.Services.DeviceService.Discovery
                         var f = RfidNetworkConfigurator.ParseFields(message);
                         var mac = RfidNetworkConfigurator.GetField(f, "mac", "");
                         // "?" marks an acknowledgement that carried no result field.
-                        var result2 = RfidNetworkConfigurator.GetField(f, "result", "?");
-                        SetAckReceived?.Invoke(mac, result2);
+                        var ackResult = RfidNetworkConfigurator.GetField(f, "result", "?");
+                        SetAckReceived?.Invoke(mac, ackResult);
                     }
                     else if (!IsOwnBroadcast(message))
                     {

@@ -46,7 +46,7 @@ namespace Kiosk.Tests
         [Fact]
         public void Synced_data_sets_read_back_and_a_new_set_replaces_the_old()
         {
-            Assert.True(_repository.DatabaseExit());
+            Assert.True(_repository.DatabaseExists());
             Assert.Equal(new[] { "sinif3a", "sinif4b" }, _repository.FindByClientType(ConstStatickVariable.ClientTypeSinif).Select(c => c.UserName).OrderBy(n => n));
             _repository.SyncClientLocal(new List<Client> { new Client { Id = 9, UserName = "yeni", ClientType = "Kiosk" } });
             Assert.Equal("yeni", Assert.Single(_repository.GetClientList()).UserName);

@@ -36,7 +36,7 @@ namespace Business.Repository
             return connection;
         }
 
-        public bool DatabaseExit()
+        public bool DatabaseExists()
         {
             var dataSource = new SqliteConnectionStringBuilder(AppSettingLocal.ConnectionString).DataSource;
             return File.Exists(dataSource.Replace('\\', Path.DirectorySeparatorChar));

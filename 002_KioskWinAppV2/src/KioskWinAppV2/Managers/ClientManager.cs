@@ -111,7 +111,7 @@ namespace KioskWinAppV2.Managers
         /// <summary>
         /// Returns null on server failure; callers must handle that case.
         /// </summary>
-        internal async Task<IEnumerable<AppReport>> ChechSync()
+        internal async Task<IEnumerable<AppReport>> CheckSync()
         {
             var response = await clientApiService.CheckSync();
             if (response.Success)
@@ -120,7 +120,7 @@ namespace KioskWinAppV2.Managers
             }
             else
             {
-                Log.Error("ChechSync() Manager : " + response.Message + " - " + response.Payload?.ToString());
+                Log.Error("CheckSync() Manager : " + response.Message + " - " + response.Payload?.ToString());
                 return null;
             }
         }
@@ -671,15 +671,15 @@ namespace KioskWinAppV2.Managers
             return true;
         }
 
-        internal bool DatabaseExit()
+        internal bool DatabaseExists()
         {
             try
             {
-                return kioskDapperRepository.DatabaseExit();
+                return kioskDapperRepository.DatabaseExists();
             }
             catch (Exception ex)
             {
-                Log.Error("DatabaseExit() Manager : " + ex.Message);
+                Log.Error("DatabaseExists() Manager : " + ex.Message);
                 return false; ;
             }
         }

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using KioskWinAppV2.Core;
 
 namespace KioskWinAppV2.Models
 {
@@ -32,7 +33,7 @@ namespace KioskWinAppV2.Models
         /// </summary>
         public string DesktopName { get; set; }
 
-        public string Type { get; set; } = "DesktopKiosk";
+        public string Type { get; set; } = ConstStatickVariable.DesktopKioskType;
 
         /// <summary>
         /// Read from the assembly at construction, so it always reports the running build rather

@@ -150,8 +150,8 @@ public partial class SyncForm : Form
 
 
             // A null result skips every section and only writes "Error".
-            var anySync = await clientManager.ChechSync();
-            DebugWriteLine("ChechSync end");
+            var anySync = await clientManager.CheckSync();
+            DebugWriteLine("CheckSync end");
 
             // SyncReaders runs before the table sections, and it runs even when the change list is
             // null.
@@ -172,7 +172,7 @@ public partial class SyncForm : Form
                 if (GlobalSetting.AppSettings.EnabledDatabase)
                 {
                     // The database is created before the local sync report is read from it.
-                    if (!clientManager.DatabaseExit())
+                    if (!clientManager.DatabaseExists())
                     {
                         clientManager.CreateDatabase();
                     }

@@ -15,7 +15,7 @@ public class DeviceDiscoveryForm : Form
     /// This stays null until a device is picked, so it is only meaningful after DialogResult.OK.
     /// </summary>
     public string SelectedIp { get; private set; }
-    public int SelectedPort { get; private set; } = 55555;
+    public int SelectedPort { get; private set; } = RfidNetworkConfigurator.TcpPort;
     public string SelectedDeviceName { get; private set; } = "";
 
     private const int MaxLogLines = 500;
@@ -1121,7 +1121,7 @@ public class DeviceDiscoveryForm : Form
     private static bool TryParseEndpoint(string input, out string host, out int port)
     {
         host = "";
-        port = 55555;
+        port = RfidNetworkConfigurator.TcpPort;
         if (string.IsNullOrWhiteSpace(input)) return false;
         input = input.Trim();
         // The last colon splits host from port. idx > 0 needs a non-empty host part, and idx <
@@ -1216,7 +1216,7 @@ public class DeviceDiscoveryForm : Form
         }
         SelectedIp = row.Device.IpAddress;
         // The port handed back is always 55555, whatever numPort shows.
-        SelectedPort = 55555;
+        SelectedPort = RfidNetworkConfigurator.TcpPort;
         SelectedDeviceName = row.Device.DeviceName ?? "";
         AppendLog("Cihaz seçildi: " + SelectedIp);
         DialogResult = DialogResult.OK;

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using KioskWinAppV2.Services.DeviceService.Discovery;
 using Zeroconf;
 
 namespace KioskWinAppV2.Views.Reader
@@ -103,7 +104,7 @@ namespace KioskWinAppV2.Views.Reader
             }
 
             // Only the host is read from the text box. The port is fixed.
-            int port = 55555;
+            int port = RfidNetworkConfigurator.TcpPort;
 
             client = new TcpClient();
             try
